@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ReadyMessage : MonoBehaviour
+{
+    public void PlaySound()
+    {
+        SingletonBehaviour<AudioManager>.Instance.PlaySFX(SingletonBehaviour<AudioManager>.Instance.Cheer);
+    }
+}

@@ -1,0 +1,7 @@
+public class UI_ResumeGameButton : UI_MenuItem
+{
+    public override void OnClickButton()
+    {
+        SingletonBehaviour<UI_Ingame>.Instance.TogglePauseGame(null);
+    }
+}

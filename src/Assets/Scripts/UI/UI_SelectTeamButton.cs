@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UI_SelectTeamButton : UI_ChangeMenuButton
+{
+    public override void OnClickButton()
+    {
+        base.OnClickButton();
+    }
+}
