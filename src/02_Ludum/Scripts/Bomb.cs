@@ -52,7 +52,7 @@ public class Bomb : MonoBehaviour
 	                var p = o.GetComponent<PlayerLogic>();
 	                if (p != null)
 	                {
-	                    p.TakeDamage(p.transform.position - transform.position, 5, true);
+	                    p.TakeDamage(p.transform.position - transform.position, 5, true, false);
 	                }
 	                else
 	                {

@@ -69,9 +69,9 @@ public class LevelGenerator : MonoBehaviour
         {
             GameObject.Destroy(player.gameObject);
         }
-        foreach (GameObject cursor in cursors)
+        foreach (GameObject cursorObject in cursors)
         {
-            GameObject.Destroy(cursor);
+            GameObject.Destroy(cursorObject);
         }
         cursors.Clear();
 

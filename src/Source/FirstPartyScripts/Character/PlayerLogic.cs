@@ -1,15 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
-using Cinemachine.Utility;
 using DigitalRubyShared;
 using DG.Tweening;
-using PartaGames.Common.Pattern;
-using PartaGames.Common.Util;
 using PartaGames.Injection;
 using PartaGames.Utils;
 using Rewired;
-using Rewired.ComponentControls.Effects;
-using ScriptableObjects.GameEvents;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,0 +1,4 @@
+public static class Layers
+{
+    public static readonly string Ground = "Ground";
+}

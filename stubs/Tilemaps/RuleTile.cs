@@ -1,0 +1,22 @@
+// Stand-in for Unity's Tilemaps TileBase and ITilemap and 2D Extras' RuleTile (the packages are not available here).
+using UnityEngine;
+using UnityEngine.Tilemaps;
+
+namespace UnityEngine.Tilemaps
+{
+    public class ITilemap
+    {
+    }
+
+    public abstract class TileBase : ScriptableObject
+    {
+    }
+}
+
+public class RuleTile : TileBase
+{
+    public virtual bool StartUp(Vector3Int location, ITilemap tilemap, GameObject instantiatedGameObject)
+    {
+        return true;
+    }
+}

@@ -1,0 +1,92 @@
+// Stand-in for Unity's Animator: clips are art and not here, so it keeps parameters and the state played; the host attaches animation events to parameters.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        private readonly string state;
+
+        internal AnimatorStateInfo(string state)
+        {
+            this.state = state;
+        }
+
+        public bool IsName(string name)
+        {
+            return name == state || name == "Base Layer." + state;
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        private readonly HashSet<string> triggers = new HashSet<string>();
+        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        private readonly List<(string parameter, string method, object argument)> events = new List<(string parameter, string method, object argument)>();
+        private string state = "";
+
+        public void AttachEvent(string parameter, string method, object argument = null)
+        {
+            events.Add((parameter, method, argument));
+        }
+
+        public bool GetTrigger(string name)
+        {
+            return triggers.Contains(name);
+        }
+
+        public void SetTrigger(string name)
+        {
+            triggers.Add(name);
+            Raise(name);
+        }
+
+        public bool GetBool(string name)
+        {
+            return bools.TryGetValue(name, out var value) && value;
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            bools[name] = value;
+            Raise(name);
+        }
+
+        public float GetFloat(string name)
+        {
+            return floats.TryGetValue(name, out var value) ? value : 0f;
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            floats[name] = value;
+            Raise(name);
+        }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            state = stateName;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo(state);
+        }
+
+        public void Update(float deltaTime)
+        {
+        }
+
+        private void Raise(string parameter)
+        {
+            foreach (var e in events.ToArray())
+            {
+                if (e.parameter == parameter)
+                {
+                    gameObject.Message(e.method, e.argument);
+                }
+            }
+        }
+    }
+}

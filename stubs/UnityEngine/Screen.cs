@@ -1,0 +1,57 @@
+// Stand-in for Unity's Screen and QualitySettings: a fixed stand-in monitor, no display here.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        private static Resolution current;
+
+        static Screen()
+        {
+            Restore();
+            Host.Resetting += Restore;
+        }
+
+        public static Resolution[] resolutions
+        {
+            get
+            {
+                return new[]
+                {
+                    new Resolution { width = 1280, height = 720, refreshRate = 60 },
+                    new Resolution { width = 1366, height = 768, refreshRate = 60 },
+                    new Resolution { width = 1600, height = 900, refreshRate = 60 },
+                    new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+                };
+            }
+        }
+
+        public static Resolution currentResolution
+        {
+            get { return current; }
+        }
+
+        public static FullScreenMode fullScreenMode { get; set; }
+
+        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
+        {
+            current = new Resolution { width = width, height = height, refreshRate = current.refreshRate };
+            fullScreenMode = fullscreenMode;
+        }
+
+        private static void Restore()
+        {
+            current = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+            fullScreenMode = FullScreenMode.FullScreenWindow;
+        }
+    }
+
+    public static class QualitySettings
+    {
+        static QualitySettings()
+        {
+            Host.Resetting += () => vSyncCount = 1;
+        }
+
+        public static int vSyncCount { get; set; } = 1;
+    }
+}

@@ -1,0 +1,96 @@
+// Stand-in for Unity's UnityEngine.Transform (the engine is not available here): world position is the parent's plus the local one.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal readonly List<Transform> children = new List<Transform>();
+        private Transform parentTransform;
+
+        public Vector3 localPosition;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = Vector3.one;
+
+        public Transform parent
+        {
+            get => parentTransform;
+            set => SetParent(value);
+        }
+
+        public Vector3 position
+        {
+            get => parentTransform == null ? localPosition : parentTransform.position + localPosition;
+            set => localPosition = parentTransform == null ? value : value - parentTransform.position;
+        }
+
+        public Quaternion rotation
+        {
+            get => localRotation;
+            set => localRotation = value;
+        }
+
+        public Vector3 eulerAngles
+        {
+            get => localRotation.eulerAngles;
+            set => localRotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 right => localRotation * Vector3.right;
+        public Vector3 up => localRotation * Vector3.up;
+        public int childCount => children.Count;
+
+        public Transform GetChild(int index) => children[index];
+
+        public Vector3 TransformDirection(Vector3 direction) => localRotation * direction;
+
+        public void Translate(Vector3 translation) => position += TransformDirection(translation);
+
+        public void Rotate(float xAngle, float yAngle, float zAngle)
+        {
+            localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
+        }
+
+        public void SetParent(Transform newParent, bool worldPositionStays = true)
+        {
+            var world = position;
+            Detach();
+            parentTransform = newParent;
+            if (newParent != null)
+            {
+                newParent.children.Add(this);
+            }
+            if (worldPositionStays)
+            {
+                position = world;
+            }
+            gameObject.Refresh();
+        }
+
+        internal void Detach()
+        {
+            if (parentTransform != null)
+            {
+                parentTransform.children.Remove(this);
+                parentTransform = null;
+            }
+        }
+
+        public Transform Find(string path)
+        {
+            var current = this;
+            foreach (var part in path.Split('/'))
+            {
+                current = current.children.Find(c => c.name == part);
+                if (current == null)
+                {
+                    return null;
+                }
+            }
+            return current;
+        }
+
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+    }
+}

@@ -1,0 +1,68 @@
+// Stand-in for Unity's UnityEngine.UI (Button, Image, Text, GridLayoutGroup): the uGUI package is not available here.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Button : MonoBehaviour
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        [SerializeField]
+        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick; }
+            set { m_OnClick = value; }
+        }
+
+        public bool interactable { get; set; } = true;
+
+        public Animator animator
+        {
+            get { return GetComponent<Animator>(); }
+        }
+
+        public void Select()
+        {
+            if (EventSystem.current == null || EventSystem.current.alreadySelecting)
+            {
+                return;
+            }
+            EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+    }
+
+    public class Image : MonoBehaviour
+    {
+        private float m_FillAmount = 1f;
+
+        public Sprite sprite { get; set; }
+
+        public Color color { get; set; } = Color.white;
+
+        public bool raycastTarget { get; set; } = true;
+
+        public float fillAmount
+        {
+            get { return m_FillAmount; }
+            set { m_FillAmount = Mathf.Clamp01(value); }
+        }
+    }
+
+    public class Text : MonoBehaviour
+    {
+        public string text { get; set; } = "";
+
+        public int fontSize { get; set; } = 14;
+    }
+
+    public class GridLayoutGroup : MonoBehaviour
+    {
+    }
+}
