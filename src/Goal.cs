@@ -8,7 +8,13 @@ public class Goal : MonoBehaviour
     {
         if (!other.CompareTag("Baseball")) return;
 
+        if (!SingletonBehaviour<MatchLogic>.Instance.IsControlsEnabled()) return;
+
         var ball = other.transform.parent.GetComponentInChildren<Baseball>();
+
+        SingletonBehaviour<AudioManager>.Instance.PlaySFX(SingletonBehaviour<AudioManager>.Instance.Goal);
+        SingletonBehaviour<Screenshake>.Instance.ScreenShake(0.3f, 0.15f);
+        SingletonBehaviour<TimeManager>.Instance.DoSlowMotion();
 
         SingletonBehaviour<MatchLogic>.Instance.Goal(Team, ball.LastTouchedPlayer);
     }

@@ -13,4 +13,11 @@ public abstract class EngineTest
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "squashball-tests", Guid.NewGuid().ToString("N"));
         PlayerPrefs.DeleteAll();
     }
+
+    protected static void Load(string scene)
+    {
+        Boot.Setup();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+        Host.Run(1f, Boot.Frame);
+    }
 }

@@ -63,8 +63,10 @@ namespace Prime31
             state.right = state.left = state.above = state.below = state.becameGroundedThisFrame = false;
 
             Vector3 start = transform.position;
-            Vector2 size = boxCollider ? boxCollider.size : Vector2.zero;
-            Vector2 center = (Vector2)start + (boxCollider ? boxCollider.offset : Vector2.zero);
+            Vector3 scale = transform.localScale;
+            Vector2 offset = boxCollider ? boxCollider.offset * (Vector2)scale : Vector2.zero;
+            Vector2 size = boxCollider ? boxCollider.size * new Vector2(Mathf.Abs(scale.x), Mathf.Abs(scale.y)) : Vector2.zero;
+            Vector2 center = (Vector2)start + offset;
 
             if (deltaMovement.x != 0f)
             {
@@ -92,7 +94,6 @@ namespace Prime31
                 }
             }
 
-            Vector2 offset = boxCollider ? boxCollider.offset : Vector2.zero;
             transform.position = new Vector3(center.x - offset.x, center.y - offset.y, start.z);
             if (Time.deltaTime > 0f)
             {

@@ -1,4 +1,5 @@
 // Stand-in for Unity's Animator: clips are art and not here, so it keeps parameters and the state played; the host attaches animation events to parameters.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,11 +21,11 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly HashSet<string> triggers = new HashSet<string>();
-        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         private readonly List<(string parameter, string method, object argument)> events = new List<(string parameter, string method, object argument)>();
-        private string state = "";
+        [NonSerialized] private readonly HashSet<string> triggers = new HashSet<string>();
+        [NonSerialized] private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        [NonSerialized] private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        [NonSerialized] private string state = "";
 
         public void AttachEvent(string parameter, string method, object argument = null)
         {

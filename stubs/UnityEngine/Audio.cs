@@ -1,4 +1,5 @@
-// Stand-in for Unity's audio (AudioSource, AudioClip, UnityEngine.Audio's AudioMixer): no sound output here, the parts keep state.
+// Stand-in for Unity's audio (AudioSource, AudioClip, UnityEngine.Audio's AudioMixer): no sound output here, the parts keep state and the mixer prints the levels it is set to.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Audio;
@@ -22,9 +23,9 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         private float m_Volume = 1f;
-        private bool playing;
-        private float playStart;
-        private float oneShotEnd = -1f;
+        [NonSerialized] private bool playing;
+        [NonSerialized] private float playStart;
+        [NonSerialized] private float oneShotEnd = -1f;
 
         public AudioClip clip { get; set; }
 
@@ -111,6 +112,7 @@ namespace UnityEngine.Audio
         public bool SetFloat(string name, float value)
         {
             parameters[name] = value;
+            Console.WriteLine("AudioMixer " + name + " set to " + value + " dB");
             return true;
         }
 

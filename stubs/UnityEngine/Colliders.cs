@@ -51,6 +51,11 @@ namespace UnityEngine
             Physics2D.Hook();
         }
 
+        protected Collider2D()
+        {
+            Physics2D.colliders.Add(this);
+        }
+
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
 

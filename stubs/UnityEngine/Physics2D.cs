@@ -44,6 +44,7 @@ namespace UnityEngine
 
         static readonly int[] ignored = new int[32];
         static Dictionary<Pair, bool> pairs = new Dictionary<Pair, bool>();
+        internal static readonly List<Collider2D> colliders = new List<Collider2D>();
 
         static Physics2D()
         {
@@ -51,6 +52,7 @@ namespace UnityEngine
             Host.Resetting += () =>
             {
                 pairs.Clear();
+                colliders.Clear();
                 Array.Clear(ignored);
             };
         }
@@ -103,16 +105,36 @@ namespace UnityEngine
 
         static List<Collider2D> Live(int layerMask)
         {
+            colliders.RemoveAll(c => c.destroyed);
             var list = new List<Collider2D>();
-            foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
+            foreach (Collider2D c in colliders)
             {
-                Rigidbody2D body = c.attachedRigidbody;
-                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && (body == null || body.simulated))
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !c.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                Rigidbody2D body = Body(c);
+                if (body == null || body.simulated)
                 {
                     list.Add(c);
                 }
             }
             return list;
+        }
+
+        static Rigidbody2D Body(Collider2D c)
+        {
+            for (Transform t = c.transform; t != null; t = t.parent)
+            {
+                foreach (Component k in t.gameObject.components)
+                {
+                    if (k is Rigidbody2D body)
+                    {
+                        return body;
+                    }
+                }
+            }
+            return null;
         }
 
         static Collider2D[] Overlap(Shape2D shape, int layerMask)
@@ -157,20 +179,34 @@ namespace UnityEngine
                 }
             }
             List<Collider2D> live = Live(AllLayers);
+            List<Rigidbody2D> bodies = live.ConvertAll(Body);
+            List<Shape2D> shapes = live.ConvertAll(c => c.Shape());
+            var moving = new List<int>();
+            for (int i = 0; i < live.Count; i++)
+            {
+                if (bodies[i] != null)
+                {
+                    moving.Add(i);
+                }
+            }
             var now = new Dictionary<Pair, bool>();
             var sends = new List<Action>();
             for (int i = 0; i < live.Count; i++)
             {
-                for (int j = i + 1; j < live.Count; j++)
+                int start = moving.BinarySearch(i + 1);
+                start = start < 0 ? ~start : start;
+                int count = bodies[i] != null ? live.Count - i - 1 : moving.Count - start;
+                for (int k = 0; k < count; k++)
                 {
+                    int j = bodies[i] != null ? i + 1 + k : moving[start + k];
                     Collider2D a = live[i], b = live[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if (a.gameObject == b.gameObject || (ra == null && rb == null) || (ra != null && ra == rb)
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
+                    if (a.gameObject == b.gameObject || (ra != null && ra == rb)
                         || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
                     {
                         continue;
                     }
-                    Shape2D sa = a.Shape(), sb = b.Shape();
+                    Shape2D sa = shapes[i], sb = shapes[j];
                     if (Shape2D.Gap(sa, sb) > 0f)
                     {
                         continue;

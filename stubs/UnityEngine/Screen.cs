@@ -1,4 +1,6 @@
-// Stand-in for Unity's Screen and QualitySettings: a fixed stand-in monitor, no display here.
+// Stand-in for Unity's Screen and QualitySettings: a fixed stand-in monitor that prints the modes it is set to, no display here.
+using System;
+
 namespace UnityEngine
 {
     public static class Screen
@@ -36,6 +38,7 @@ namespace UnityEngine
         {
             current = new Resolution { width = width, height = height, refreshRate = current.refreshRate };
             fullScreenMode = fullscreenMode;
+            Console.WriteLine("Screen set to " + width + "x" + height + " " + fullscreenMode);
         }
 
         private static void Restore()
@@ -47,11 +50,21 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
+        private static int count = 1;
+
         static QualitySettings()
         {
-            Host.Resetting += () => vSyncCount = 1;
+            Host.Resetting += () => count = 1;
         }
 
-        public static int vSyncCount { get; set; } = 1;
+        public static int vSyncCount
+        {
+            get { return count; }
+            set
+            {
+                count = value;
+                Console.WriteLine("VSync count set to " + value);
+            }
+        }
     }
 }

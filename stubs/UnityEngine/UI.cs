@@ -57,7 +57,13 @@ namespace UnityEngine.UI
 
     public class Text : MonoBehaviour
     {
-        public string text { get; set; } = "";
+        private string m_Text = "";
+
+        public string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? ""; }
+        }
 
         public int fontSize { get; set; } = 14;
     }

@@ -27,6 +27,7 @@ public class MatchLogic : SingletonBehaviour<MatchLogic>
 
     public bool IsTutorialMatch;
     public float TimeUpDelay = 2f;
+    public float GoalDelay = 1.5f;
 
     public bool Paused { get; set; }
 
@@ -115,15 +116,26 @@ public class MatchLogic : SingletonBehaviour<MatchLogic>
             return;
         }
 
-        foreach (var spawner in FindObjectsOfType<ResetableObjectSpawner>())
-            spawner.RespawnObject();
-
-        StartCoroutine(IsTutorialMatch ? StartTutorialRound() : Warmup());
+        StartCoroutine(Warmup(true));
     }
 
-    private IEnumerator Warmup()
+    private IEnumerator Warmup(bool afterGoal = false)
     {
         SetState(MatchState.WarmupCountdown);
+
+        if (afterGoal)
+        {
+            yield return new WaitForSeconds(GoalDelay);
+
+            foreach (var spawner in FindObjectsOfType<ResetableObjectSpawner>())
+                spawner.RespawnObject();
+
+            if (IsTutorialMatch)
+            {
+                yield return StartTutorialRound();
+                yield break;
+            }
+        }
 
         for (var timer = 3; timer > 0; timer--)
         {
@@ -157,7 +169,11 @@ public class MatchLogic : SingletonBehaviour<MatchLogic>
         var blue = scores[(int) UI_SelectTeamMenu.PlayerTeam.TeamBlue];
 
         if (red == blue)
+        {
             SetState(MatchState.Overtime);
+            foreach (var hud in FindObjectsOfType<UI_HUD>())
+                hud.ShowStatusText("OVERTIME!", "NEXT GOAL WINS!");
+        }
         else
             Win(red > blue ? UI_SelectTeamMenu.PlayerTeam.TeamRed : UI_SelectTeamMenu.PlayerTeam.TeamBlue);
     }

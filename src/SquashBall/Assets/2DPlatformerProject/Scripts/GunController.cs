@@ -11,7 +11,9 @@ public class GunController : MonoBehaviour
     public void Shoot(bool facingRight)
     {
         if (Time.time < nextFireTime)
+        {
             return;
+        }
 
         nextFireTime = Time.time + fireInterval;
 

@@ -39,13 +39,17 @@ public class GunInventory : MonoBehaviour
     private void SelectGun(int index)
     {
         if (guns.Length == 0)
+        {
             return;
+        }
 
         var facing = Mathf.Sign(guns[selectedIndex].transform.localScale.x);
         selectedIndex = (index % guns.Length + guns.Length) % guns.Length;
 
         for (var i = 0; i < guns.Length; i++)
+        {
             guns[i].gameObject.SetActive(i == selectedIndex);
+        }
 
         var scale = guns[selectedIndex].transform.localScale;
         scale.x = facing * Mathf.Abs(scale.x);
