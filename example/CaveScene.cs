@@ -29,16 +29,13 @@ public static class CaveScene
         }
 
         var player = PlayerPrefab.Build();
-        if (player != null)
-        {
-            var logic = player.GetComponent<PlayerLogic>();
-            logic.bombPrefab = Bomb();
-            logic.scale = new Vector3(2.5f, 2.5f, 1f);
-            player.transform.localScale = logic.scale;
-            var variables = player.GetComponent<PlayerVariables>();
-            variables.Health = 4;
-            variables.Bombs = 4;
-        }
+        var logic = player.GetComponent<PlayerLogic>();
+        logic.bombPrefab = Bomb();
+        logic.scale = new Vector3(2.5f, 2.5f, 1f);
+        player.transform.localScale = logic.scale;
+        var variables = player.GetComponent<PlayerVariables>();
+        variables.Health = 4;
+        variables.Bombs = 4;
 
         Make.Add<MatchLogic>("MatchLogic").IsTutorialMatch = true;
         var audio = Make.Add<AudioManager>("AudioManager");
@@ -199,9 +196,10 @@ public static class CaveScene
 
     private static GameObject Treasure()
     {
+        var effect = Prefab("TreasureCollect");
+        effect.AddComponent<ParticleSystem>();
         var treasure = Entity("Treasure", null, Vector3.zero, "Default", 0.3f);
-        treasure.AddComponent<Treasure>().treasureCollectEffect = Prefab("TreasureCollect");
-        treasure.GetComponent<Treasure>().treasureCollectEffect.AddComponent<ParticleSystem>();
+        treasure.AddComponent<Treasure>().treasureCollectEffect = effect;
         return treasure;
     }
 

@@ -31,7 +31,7 @@ public class CaveTests : EngineTest
         return Find<LevelGenerator>();
     }
 
-    private GameObject Spawn(GameObject prefab, float x, float y)
+    private static GameObject Spawn(GameObject prefab, float x, float y)
     {
         return Object.Instantiate(prefab, new Vector3(x, y), Quaternion.identity);
     }
@@ -53,26 +53,6 @@ public class CaveTests : EngineTest
     {
         var room = Resources.LoadAll<GameObject>("Rooms/" + type).First(r => r.GetComponentInChildren<T>(true) != null);
         return room.GetComponentInChildren<T>(true).gameObject;
-    }
-
-    private static Tile[,] Grid(LevelGenerator generator)
-    {
-        var grid = new Tile[generator.width * 10, generator.height * 8];
-        for (var i = 0; i < generator.width; i++)
-        {
-            for (var j = 0; j < generator.height; j++)
-            {
-                var tiles = generator.levelObjects[i, j].GetTileData();
-                for (var x = 0; x < 10; x++)
-                {
-                    for (var y = 0; y < 8; y++)
-                    {
-                        grid[i * 10 + x, j * 8 + y] = tiles[x, y];
-                    }
-                }
-            }
-        }
-        return grid;
     }
 
     [Fact]
@@ -126,7 +106,7 @@ public class CaveTests : EngineTest
     public void TheBombButtonGivesABombThatBreaksBricksAndHurtsWhatIsNear()
     {
         Load("Cave");
-        var generator = PressR();
+        PressR();
         data = Find<LevelData>();
         var player = Find<PlayerLogic>();
         var room = Object.FindObjectsOfType<PlayerStartPosition>().Single(s => s.GetComponentInChildren<InvisibleDoor>() == null).GetComponentInParent<Room>();
@@ -191,15 +171,15 @@ public class CaveTests : EngineTest
         generator.width = 2;
         generator.height = 2;
         generator.GenerateLevel();
-        var grid = Grid(generator);
-        char At(int x, int y) => x < 0 || y < 0 || x >= 20 || y >= 16 ? '_' : grid[x, y].TileType;
+        Tile Of(int x, int y) => generator.levelObjects[x / 10, y / 8].GetTileData()[x % 10, y % 8];
+        char At(int x, int y) => x < 0 || y < 0 || x >= 20 || y >= 16 ? '_' : Of(x, y).TileType;
         bool Solid(int x, int y) => At(x, y) == '1' || At(x, y) == '2';
         var webs = 0;
         for (var x = 0; x < 20; x++)
         {
             for (var y = 0; y < 16; y++)
             {
-                var tile = grid[x, y];
+                var tile = Of(x, y);
                 if (tile.TileType == '1')
                 {
                     Assert.Equal(At(x, y + 1) == '1' ? "Brick" : "BrickTop", tile.GetComponent<SpriteRenderer>().sprite.name);
