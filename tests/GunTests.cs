@@ -146,4 +146,17 @@ public class GunTests : EngineTest
         Assert.True(controls.facingRight);
         Assert.Equal(1f, Inventory.GetSelectedGun().transform.localScale.x);
     }
+
+    [Fact]
+    public void TheCameraFollowsThePlayerAheadOfItsFacing()
+    {
+        Load("Guns");
+        var camera = Object.FindObjectOfType<CameraConrol>().transform;
+        Assert.Equal(4f, camera.position.x - Player.transform.position.x, 0.1f);
+        Assert.Equal(-10f, camera.position.z);
+
+        Move(-1f, 0.1f);
+        Host.Run(2f, Boot.Frame);
+        Assert.InRange(camera.position.x - Player.transform.position.x, -4.1f, -2f);
+    }
 }

@@ -86,6 +86,19 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
+    public void TheTouchDPadMovesThePlayerWhileItIsPanned()
+    {
+        var red = Play()[0];
+        for (var i = 0; i < 30; i++)
+        {
+            red.DPadScript.DPadItemPanned(red.DPadScript, DigitalRubyShared.FingersDPadItem.Right, null);
+            Host.RunFrame(Boot.Frame);
+        }
+        Assert.InRange(red.transform.position.x, -11f, -6f);
+        Assert.False(red.IsFacingLeft());
+    }
+
+    [Fact]
     public void AChargedReleaseAtTheBallKicksItAlongTheAimedAngle()
     {
         var red = Play()[0];
