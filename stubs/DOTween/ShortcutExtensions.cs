@@ -5,26 +5,25 @@ namespace DG.Tweening
 {
     public static class ShortcutExtensions
     {
-        public static int DOKill(this Transform target, bool complete = false)
+        public static void DOKill(this Transform target)
         {
-            return Tween.Kill(target);
+            Tweener.Kill(target);
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return new LocalMoveTweener(target, endValue, duration);
+            return new Tweener(target, endValue, duration);
         }
     }
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        public static Tweener SetEase(this Tweener t, Ease ease)
         {
-            t.ease = ease;
             return t;
         }
 
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        public static Tweener SetUpdate(this Tweener t, bool isIndependentUpdate)
         {
             t.isIndependentUpdate = isIndependentUpdate;
             return t;

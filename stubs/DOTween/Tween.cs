@@ -1,4 +1,4 @@
-// Stand-in for DOTween's Tween, Tweener and Ease (the DOTween asset is not available here).
+// Stand-in for DOTween's Tweener and Ease (the DOTween asset is not available here).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,22 +6,22 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Linear,
         OutQuad
     }
 
-    public abstract class Tween
+    public sealed class Tweener
     {
-        private static readonly List<Tween> active = new List<Tween>();
+        private static readonly List<Tweener> active = new List<Tweener>();
 
-        internal Ease ease = Ease.OutQuad;
         internal bool isIndependentUpdate;
-        internal Object target;
+        private readonly Transform target;
+        private readonly Vector3 end;
         private readonly float duration;
+        private Vector3 start;
         private float elapsed;
         private bool started;
 
-        static Tween()
+        static Tweener()
         {
             Host.AfterUpdate += () =>
             {
@@ -36,16 +36,17 @@ namespace DG.Tweening
             Host.Resetting += active.Clear;
         }
 
-        protected Tween(Object target, float duration)
+        internal Tweener(Transform target, Vector3 end, float duration)
         {
             this.target = target;
+            this.end = end;
             this.duration = duration;
             active.Add(this);
         }
 
-        internal static int Kill(Object target)
+        internal static void Kill(Transform target)
         {
-            return active.RemoveAll(t => ReferenceEquals(t.target, target));
+            active.RemoveAll(t => ReferenceEquals(t.target, target));
         }
 
         private bool Advance()
@@ -53,47 +54,13 @@ namespace DG.Tweening
             if (!started)
             {
                 started = true;
-                Begin();
+                start = target.localPosition;
             }
 
             elapsed += isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime;
             float t = duration > 0f ? Mathf.Clamp01(elapsed / duration) : 1f;
-            Apply(ease == Ease.OutQuad ? t * (2f - t) : t);
+            target.localPosition = Vector3.Lerp(start, end, t * (2f - t));
             return t >= 1f;
-        }
-
-        protected abstract void Begin();
-
-        protected abstract void Apply(float progress);
-    }
-
-    public abstract class Tweener : Tween
-    {
-        protected Tweener(Object target, float duration) : base(target, duration)
-        {
-        }
-    }
-
-    internal sealed class LocalMoveTweener : Tweener
-    {
-        private readonly Transform transform;
-        private readonly Vector3 end;
-        private Vector3 start;
-
-        internal LocalMoveTweener(Transform transform, Vector3 end, float duration) : base(transform, duration)
-        {
-            this.transform = transform;
-            this.end = end;
-        }
-
-        protected override void Begin()
-        {
-            start = transform.localPosition;
-        }
-
-        protected override void Apply(float progress)
-        {
-            transform.localPosition = Vector3.Lerp(start, end, progress);
         }
     }
 }

@@ -6,12 +6,10 @@ namespace DigitalRubyShared
 {
     public enum FingersDPadItem
     {
-        None,
         Up,
         Right,
         Down,
-        Left,
-        Center
+        Left
     }
 
     public class TapGestureRecognizer

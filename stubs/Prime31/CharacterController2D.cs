@@ -10,7 +10,6 @@ namespace Prime31
         {
             public bool right;
             public bool left;
-            public bool above;
             public bool below;
             public bool becameGroundedThisFrame;
             public bool wasGroundedLastFrame;
@@ -60,7 +59,7 @@ namespace Prime31
         {
             var state = collisionState;
             state.wasGroundedLastFrame = state.below;
-            state.right = state.left = state.above = state.below = state.becameGroundedThisFrame = false;
+            state.right = state.left = state.below = state.becameGroundedThisFrame = false;
 
             Vector3 start = transform.position;
             Vector3 scale = transform.localScale;
@@ -88,7 +87,6 @@ namespace Prime31
                 center.y += dir * moved;
                 if (moved < Mathf.Abs(deltaMovement.y))
                 {
-                    state.above = dir > 0f;
                     state.below = dir < 0f;
                     Collided(center, size, new Vector2(0f, dir));
                 }
@@ -171,8 +169,7 @@ namespace Prime31
             var hit = new RaycastHit2D
             {
                 point = center + dir * extent,
-                normal = -dir,
-                distance = 0f
+                normal = -dir
             };
             onControllerCollidedEvent?.Invoke(hit);
         }

@@ -55,7 +55,7 @@ namespace Rewired
             values[actionId] = value;
         }
 
-        public int Connect(ControllerType type)
+        public void Connect(ControllerType type)
         {
             int controllerId = type == ControllerType.Joystick ? ReInput.nextJoystickId++ : 0;
             if (type == ControllerType.Joystick)
@@ -68,7 +68,6 @@ namespace Rewired
             }
 
             ReInput.RaiseConnected(type, controllerId);
-            return controllerId;
         }
 
         public void Disconnect(ControllerType type)

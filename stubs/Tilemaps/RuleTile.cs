@@ -1,4 +1,4 @@
-// Stand-in for Unity's Tilemaps TileBase and ITilemap and 2D Extras' RuleTile (the packages are not available here).
+// Stand-in for Unity's Tilemaps ITilemap and 2D Extras' RuleTile (the packages are not available here).
 using UnityEngine;
 using UnityEngine.Tilemaps;
 
@@ -7,13 +7,9 @@ namespace UnityEngine.Tilemaps
     public class ITilemap
     {
     }
-
-    public abstract class TileBase : ScriptableObject
-    {
-    }
 }
 
-public class RuleTile : TileBase
+public class RuleTile : ScriptableObject
 {
     public virtual bool StartUp(Vector3Int location, ITilemap tilemap, GameObject instantiatedGameObject)
     {

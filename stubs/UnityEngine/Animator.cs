@@ -24,7 +24,6 @@ namespace UnityEngine
         private readonly List<(string parameter, string method, object argument)> events = new List<(string parameter, string method, object argument)>();
         [NonSerialized] private readonly HashSet<string> triggers = new HashSet<string>();
         [NonSerialized] private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        [NonSerialized] private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         [NonSerialized] private string state = "";
 
         public void AttachEvent(string parameter, string method, object argument = null)
@@ -54,18 +53,12 @@ namespace UnityEngine
             Raise(name);
         }
 
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out var value) ? value : 0f;
-        }
-
         public void SetFloat(string name, float value)
         {
-            floats[name] = value;
             Raise(name);
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        public void Play(string stateName, int layer, float normalizedTime)
         {
             state = stateName;
         }

@@ -22,15 +22,10 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public bool simulated { get; set; } = true;
 
-        public Vector2 position
-        {
-            get => transform.position;
-            set => transform.position = new Vector3(value.x, value.y, transform.position.z);
-        }
+        public Vector2 position => transform.position;
 
         public float rotation
         {
-            get => transform.eulerAngles.z;
             set
             {
                 Vector3 e = transform.eulerAngles;
@@ -46,11 +41,6 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
-        static Collider2D()
-        {
-            Physics2D.Hook();
-        }
-
         protected Collider2D()
         {
             Physics2D.colliders.Add(this);
@@ -166,8 +156,9 @@ namespace UnityEngine
             return lo <= hi;
         }
 
-        public static Vector2 Contact(Shape2D a, Shape2D b, out Vector2 normal)
+        public static Vector2 Contact(Shape2D a, Shape2D b)
         {
+            Vector2 normal;
             Near(a.c.x, a.h.x, b.c.x, b.h.x, out float ax, out float bx);
             Near(a.c.y, a.h.y, b.c.y, b.h.y, out float ay, out float by);
             Vector2 pa = new Vector2(ax, ay), pb = new Vector2(bx, by);

@@ -12,21 +12,16 @@ namespace UnityEngine.EventSystems
         None
     }
 
-    public interface IEventSystemHandler
+    public interface IPointerEnterHandler
     {
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface ISelectHandler : IEventSystemHandler
+    public interface ISelectHandler
     {
         void OnSelect(BaseEventData eventData);
     }
 
-    public interface IMoveHandler : IEventSystemHandler
+    public interface IMoveHandler
     {
         void OnMove(AxisEventData eventData);
     }
@@ -38,11 +33,8 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
     }
 
     public class AxisEventData : BaseEventData

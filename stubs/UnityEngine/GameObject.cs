@@ -17,21 +17,13 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             var t = new Transform();
             t.owner = this;
-            this.components.Add(t);
+            components.Add(t);
             all.Add(this);
-            foreach (var type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         internal static IEnumerable<GameObject> All => all.Where(g => !g.IsTemplate).ToArray();
@@ -50,7 +42,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => active;
 
         public bool activeInHierarchy
@@ -108,7 +99,7 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>(bool includeInactive)
         {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         }

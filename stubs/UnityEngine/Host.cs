@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         private static bool endOfFrame;
 
@@ -74,10 +74,10 @@ namespace UnityEngine
             endOfFrame = true;
             RunCoroutines(true);
             endOfFrame = false;
-            foreach (var entry in destroyQueue.Where(e => e.Value <= Time.time).ToArray())
+            foreach (var obj in destroyQueue.ToArray())
             {
-                destroyQueue.Remove(entry);
-                Object.DestroyImmediate(entry.Key);
+                destroyQueue.Remove(obj);
+                Object.DestroyImmediate(obj);
             }
             FrameEnded?.Invoke();
         }
@@ -144,26 +144,18 @@ namespace UnityEngine
             }
         }
 
-        internal static void QueueDestroy(Object obj, float at)
+        internal static void QueueDestroy(Object obj)
         {
-            destroyQueue.Add(new KeyValuePair<Object, float>(obj, at));
+            destroyQueue.Add(obj);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var coroutine = new Coroutine { owner = owner, root = routine };
+            var coroutine = new Coroutine { owner = owner };
             coroutine.stack.Push(routine);
             coroutines.Add(coroutine);
             Step(coroutine);
             return coroutine;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in coroutines.Where(c => c.owner == (Object)owner && (routine == null || c.root == routine)))
-            {
-                c.done = true;
-            }
         }
 
         internal static void StopCoroutines(GameObject go)
@@ -256,10 +248,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal Coroutine waitFor;
@@ -269,11 +260,7 @@ namespace UnityEngine
         internal int frame;
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -283,7 +270,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
+    public sealed class WaitForSecondsRealtime
     {
         internal readonly float seconds;
 
@@ -293,30 +280,24 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
     public static class Time
     {
         private static float scaledDelta;
-        private static float fixedStep = 0.02f;
         internal static float fixedAccumulator;
         internal static bool inFixedStep;
 
         public static float timeScale { get; set; } = 1f;
-        public static float deltaTime => inFixedStep ? fixedStep : scaledDelta;
+        public static float deltaTime => inFixedStep ? fixedDeltaTime : scaledDelta;
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
 
-        public static float fixedDeltaTime
-        {
-            get => fixedStep;
-            set => fixedStep = value;
-        }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float seconds)
         {
@@ -324,19 +305,17 @@ namespace UnityEngine
             unscaledDeltaTime = seconds;
             scaledDelta = seconds * timeScale;
             time += scaledDelta;
-            unscaledTime += seconds;
             realtimeSinceStartup += seconds;
         }
 
         internal static void Reset()
         {
             scaledDelta = 0f;
-            fixedStep = 0.02f;
+            fixedDeltaTime = 0.02f;
             fixedAccumulator = 0f;
             timeScale = 1f;
             unscaledDeltaTime = 0f;
             time = 0f;
-            unscaledTime = 0f;
             realtimeSinceStartup = 0f;
             frameCount = 0;
         }

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) => Array.IndexOf(layerNames, layerName);
 
-        public static string LayerToName(int layer) => layerNames[layer] ?? "";
-
         public static int GetMask(params string[] layerNames)
         {
             var mask = 0;

@@ -9,13 +9,8 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        private string objectName;
 
-        public virtual string name
-        {
-            get => objectName;
-            set => objectName = value;
-        }
+        public virtual string name { get; set; }
 
         public static bool operator ==(Object a, Object b)
         {
@@ -38,11 +33,11 @@ namespace UnityEngine
 
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static void Destroy(Object obj, float t = 0f)
+        public static void Destroy(Object obj)
         {
             if (obj != null)
             {
-                Host.QueueDestroy(obj, Time.time + t);
+                Host.QueueDestroy(obj);
             }
         }
 
@@ -64,12 +59,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
-        }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
@@ -119,22 +109,11 @@ namespace UnityEngine
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
 
-        public override string name
-        {
-            get => owner.name;
-            set => owner.name = value;
-        }
-
-        public string tag
-        {
-            get => owner.tag;
-            set => owner.tag = value;
-        }
+        public override string name => owner.name;
 
         public bool CompareTag(string tag) => owner.CompareTag(tag);
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
@@ -192,10 +171,6 @@ namespace UnityEngine
                 routine.done = true;
             }
         }
-
-        public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(this, routine);
-
-        public void StopAllCoroutines() => Host.StopCoroutines(this, null);
 
         public static void print(object message) => Debug.Log(message);
     }

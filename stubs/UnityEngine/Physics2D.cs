@@ -11,7 +11,6 @@ namespace UnityEngine
         public Vector2 point { get; set; }
         public Vector2 normal { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
@@ -20,19 +19,13 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
     }
 
     public class Collision2D
     {
-        internal ContactPoint2D[] contacts = new ContactPoint2D[0];
+        internal ContactPoint2D[] contacts;
 
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
-        public int contactCount => contacts.Length;
-        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
+        public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
 
         public ContactPoint2D GetContact(int index) => contacts[index];
@@ -61,7 +54,7 @@ namespace UnityEngine
         {
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
             if (ignore)
             {
@@ -77,13 +70,13 @@ namespace UnityEngine
 
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) => (ignored[layer1] & (1 << layer2)) != 0;
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = AllLayers)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             RaycastHit2D[] hits = Cast(origin, 0f, direction, distance, layerMask);
             return hits.Length > 0 ? hits[0] : default;
         }
 
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = AllLayers)
+        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
         {
             return Raycast(start, end - start, (end - start).magnitude, layerMask);
         }
@@ -98,7 +91,7 @@ namespace UnityEngine
             return Overlap(new Shape2D(point, Vector2.zero, radius), layerMask);
         }
 
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = AllLayers)
+        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask)
         {
             return Overlap(new Shape2D(point, size * 0.5f, 0f), layerMask);
         }
@@ -161,8 +154,7 @@ namespace UnityEngine
                     collider = c,
                     point = t > 0f ? at - n * radius : origin,
                     normal = n,
-                    distance = t,
-                    fraction = distance > 0f && !float.IsInfinity(distance) ? t / distance : 0f
+                    distance = t
                 });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -221,9 +213,9 @@ namespace UnityEngine
                     }
                     else if (!known)
                     {
-                        Vector2 point = Shape2D.Contact(sa, sb, out Vector2 normal);
-                        sends.Add(() => Send(a, Hit(b, a, rb, ra, point, normal)));
-                        sends.Add(() => Send(b, Hit(a, b, ra, rb, point, -normal)));
+                        Vector2 point = Shape2D.Contact(sa, sb);
+                        sends.Add(() => Send(a, "OnCollisionEnter2D", Hit(b, rb, point)));
+                        sends.Add(() => Send(b, "OnCollisionEnter2D", Hit(a, ra, point)));
                     }
                 }
             }
@@ -238,16 +230,12 @@ namespace UnityEngine
             sends.ForEach(send => send());
         }
 
-        static Collision2D Hit(Collider2D other, Collider2D own, Rigidbody2D otherBody, Rigidbody2D ownBody, Vector2 point, Vector2 normal)
+        static Collision2D Hit(Collider2D other, Rigidbody2D otherBody, Vector2 point)
         {
-            Vector2 v = (otherBody != null ? otherBody.velocity : Vector2.zero) - (ownBody != null ? ownBody.velocity : Vector2.zero);
             return new Collision2D
             {
-                collider = other,
-                otherCollider = own,
-                rigidbody = otherBody,
-                relativeVelocity = v,
-                contacts = new[] { new ContactPoint2D { point = point, normal = normal } }
+                gameObject = otherBody != null ? otherBody.gameObject : other.gameObject,
+                contacts = new[] { new ContactPoint2D { point = point } }
             };
         }
 
@@ -255,11 +243,6 @@ namespace UnityEngine
         {
             Send(a, message, b);
             Send(b, message, a);
-        }
-
-        static void Send(Collider2D own, Collision2D collision)
-        {
-            Send(own, "OnCollisionEnter2D", collision);
         }
 
         static void Send(Collider2D own, string message, object arg)

@@ -61,12 +61,7 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
+        public static int GetInt(string key, int defaultValue)
         {
             return Values.TryGetValue(key, out var value) && value is int number ? number : defaultValue;
         }
@@ -76,7 +71,7 @@ namespace UnityEngine
             Values[key] = value;
         }
 
-        public static string GetString(string key, string defaultValue = "")
+        public static string GetString(string key, string defaultValue)
         {
             return Values.TryGetValue(key, out var value) && value is string text ? text : defaultValue;
         }

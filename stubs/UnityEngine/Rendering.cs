@@ -79,15 +79,9 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        private float m_Aspect = -1f;
-
         public float orthographicSize { get; set; } = 5f;
 
-        public float aspect
-        {
-            get { return m_Aspect > 0f ? m_Aspect : (float)Screen.currentResolution.width / Screen.currentResolution.height; }
-            set { m_Aspect = value; }
-        }
+        public float aspect => (float)Screen.currentResolution.width / Screen.currentResolution.height;
     }
 
     public static class Gizmos
@@ -120,31 +114,24 @@ namespace UnityEngine
             this.value = value;
         }
 
-        public float time { get; set; }
+        public float time { get; }
 
-        public float value { get; set; }
+        public float value { get; }
     }
 
     [Serializable]
     public class AnimationCurve
     {
         [SerializeField]
-        private Keyframe[] m_Keys;
+        private Keyframe[] m_Keys = new Keyframe[0];
 
         public AnimationCurve()
         {
-            m_Keys = new Keyframe[0];
         }
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])m_Keys.Clone(); }
-            set { m_Keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); }
+            m_Keys = keys.OrderBy(k => k.time).ToArray();
         }
 
         public float Evaluate(float time)

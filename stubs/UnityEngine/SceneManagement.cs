@@ -7,22 +7,19 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        internal Scene(string name, int buildIndex)
+        internal Scene(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         public string name { get; }
-
-        public int buildIndex { get; }
     }
 
     public static class SceneManager
     {
         private static readonly List<string> names = new List<string>();
         private static readonly List<Action> builders = new List<Action>();
-        private static Scene active = new Scene("", -1);
+        private static Scene active = new Scene("");
         private static int pending = -1;
 
         static SceneManager()
@@ -30,7 +27,7 @@ namespace UnityEngine.SceneManagement
             Host.FrameEnded += LoadPending;
             Host.Resetting += () =>
             {
-                active = new Scene("", -1);
+                active = new Scene("");
                 pending = -1;
             };
         }
@@ -85,7 +82,7 @@ namespace UnityEngine.SceneManagement
             {
                 Object.DestroyImmediate(root);
             }
-            active = new Scene(names[index], index);
+            active = new Scene(names[index]);
             builders[index]();
         }
     }

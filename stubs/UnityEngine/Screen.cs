@@ -19,10 +19,10 @@ namespace UnityEngine
             {
                 return new[]
                 {
-                    new Resolution { width = 1280, height = 720, refreshRate = 60 },
-                    new Resolution { width = 1366, height = 768, refreshRate = 60 },
-                    new Resolution { width = 1600, height = 900, refreshRate = 60 },
-                    new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+                    new Resolution { width = 1280, height = 720 },
+                    new Resolution { width = 1366, height = 768 },
+                    new Resolution { width = 1600, height = 900 },
+                    new Resolution { width = 1920, height = 1080 }
                 };
             }
         }
@@ -36,14 +36,14 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {
-            current = new Resolution { width = width, height = height, refreshRate = current.refreshRate };
+            current = new Resolution { width = width, height = height };
             fullScreenMode = fullscreenMode;
             Console.WriteLine("Screen set to " + width + "x" + height + " " + fullscreenMode);
         }
 
         private static void Restore()
         {
-            current = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+            current = new Resolution { width = 1920, height = 1080 };
             fullScreenMode = FullScreenMode.FullScreenWindow;
         }
     }

@@ -13,11 +13,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value);
-        }
+        public Transform parent => parentTransform;
 
         public Vector3 position
         {
@@ -38,7 +34,6 @@ namespace UnityEngine
         }
 
         public Vector3 right => localRotation * Vector3.right;
-        public Vector3 up => localRotation * Vector3.up;
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];

@@ -12,14 +12,7 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField]
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         public bool interactable { get; set; } = true;
 
