@@ -50,7 +50,7 @@ public static class ArenaScene
 
         var global = Make.Add<UI_Global>("UI_Global", at);
         global.OverlayImage = Make.Add<Image>("Overlay", global.transform);
-        global.animator = Animated(global.gameObject, "Active", "OnAnimationFinished");
+        global.animator = Make.Animated(global.gameObject, "Active", "OnAnimationFinished");
 
         var ingame = Make.Add<UI_Ingame>("UI_Ingame", at);
         ingame.Hud = Hud("Hud", ingame.transform);
@@ -58,14 +58,14 @@ public static class ArenaScene
         (targets ? ingame.Hud : ingame.HudTargets).gameObject.SetActive(false);
         ingame.PauseMenu = Menu<UI_MenuParent>("PauseMenu", ingame.transform);
         Make.Add<Text>("PauseTitle", ingame.PauseMenu.transform).text = "PAUSED";
-        Item<UI_ResumeGameButton>("ResumeButton", ingame.PauseMenu, "Resume");
-        var back = Item<UI_LevelButton>("MenuButton", ingame.PauseMenu, "Back to the menu");
+        Make.Item<UI_ResumeGameButton>("ResumeButton", ingame.PauseMenu.transform, "Resume");
+        var back = Make.Item<UI_LevelButton>("MenuButton", ingame.PauseMenu.transform, "Back to the menu");
         back.SceneName = "Menu";
         back.ResumeGameAndResetTimeScale = true;
         ingame.WinMenu = Menu<UI_WinMenu>("WinMenu", ingame.transform);
         ingame.WinMenu.WinnerText = Make.Add<Text>("WinnerText", ingame.WinMenu.transform);
-        Item<UI_RematchButton>("RematchButton", ingame.WinMenu, "Rematch");
-        Item<UI_LevelButton>("MenuButton", ingame.WinMenu, "Back to the menu").SceneName = "Menu";
+        Make.Item<UI_RematchButton>("RematchButton", ingame.WinMenu.transform, "Rematch");
+        Make.Item<UI_LevelButton>("MenuButton", ingame.WinMenu.transform, "Back to the menu").SceneName = "Menu";
 
         Make.Add<BallObjectSpawner>("BallObjectSpawner", at, new Vector3(0f, -8f)).BallPrefabs = prefabs.Take(5).ToArray();
         var cells = new[] { new Vector3Int(-12, -8, 0), new Vector3Int(12, -8, 0), new Vector3Int(-6, -8, 0), new Vector3Int(6, -8, 0) };
@@ -81,20 +81,20 @@ public static class ArenaScene
             }
         }
 
-        Box("Floor", at, new Vector3(0f, -10f), new Vector2(36f, 2f), "Ground").tag = "Ground";
-        Box("WallLeft", at, new Vector3(-18f, 0f), new Vector2(2f, 22f), "Ground").tag = "Wall";
-        Box("WallRight", at, new Vector3(18f, 0f), new Vector2(2f, 22f), "Ground").tag = "Wall";
-        Box("GoalLeft", at, new Vector3(-15.5f, -1f), new Vector2(2f, 16f), "Default", true).AddComponent<Goal>().Team = UI_SelectTeamMenu.PlayerTeam.TeamBlue;
-        Box("GoalRight", at, new Vector3(15.5f, -1f), new Vector2(2f, 16f), "Default", true).AddComponent<Goal>().Team = UI_SelectTeamMenu.PlayerTeam.TeamRed;
-        Box("LevelLimitBottom", at, new Vector3(0f, -14f), new Vector2(44f, 2f), "LevelLimits", true);
-        Box("LevelLimitTop", at, new Vector3(0f, 16f), new Vector2(44f, 2f), "LevelLimits", true);
-        Box("LevelLimitLeft", at, new Vector3(-22f, 0f), new Vector2(2f, 32f), "LevelLimits", true);
-        Box("LevelLimitRight", at, new Vector3(22f, 0f), new Vector2(2f, 32f), "LevelLimits", true);
+        Make.Box("Floor", at, new Vector3(0f, -10f), new Vector2(36f, 2f), "Ground").tag = "Ground";
+        Make.Box("WallLeft", at, new Vector3(-18f, 0f), new Vector2(2f, 22f), "Ground").tag = "Wall";
+        Make.Box("WallRight", at, new Vector3(18f, 0f), new Vector2(2f, 22f), "Ground").tag = "Wall";
+        Make.Box("GoalLeft", at, new Vector3(-15.5f, -1f), new Vector2(2f, 16f), "Default", true).AddComponent<Goal>().Team = UI_SelectTeamMenu.PlayerTeam.TeamBlue;
+        Make.Box("GoalRight", at, new Vector3(15.5f, -1f), new Vector2(2f, 16f), "Default", true).AddComponent<Goal>().Team = UI_SelectTeamMenu.PlayerTeam.TeamRed;
+        Make.Box("LevelLimitBottom", at, new Vector3(0f, -14f), new Vector2(44f, 2f), "LevelLimits", true);
+        Make.Box("LevelLimitTop", at, new Vector3(0f, 16f), new Vector2(44f, 2f), "LevelLimits", true);
+        Make.Box("LevelLimitLeft", at, new Vector3(-22f, 0f), new Vector2(2f, 32f), "LevelLimits", true);
+        Make.Box("LevelLimitRight", at, new Vector3(22f, 0f), new Vector2(2f, 32f), "LevelLimits", true);
         if (targets)
         {
             foreach (var position in new[] { new Vector3(-10f, 0f), new Vector3(10f, 0f), new Vector3(0f, -4f) })
             {
-                var target = Box("Target", at, position, Vector2.one, "Default", true).AddComponent<Target>();
+                var target = Make.Box("Target", at, position, Vector2.one, "Default", true).AddComponent<Target>();
                 target.SpriteRenderer = target.gameObject.AddComponent<SpriteRenderer>();
                 target.TargetExplosion = Make.Object("Explosion", target.transform).AddComponent<ParticleSystem>();
             }
@@ -119,7 +119,7 @@ public static class ArenaScene
         var baseball = ball.AddComponent<Baseball>();
         baseball.AudioSource = ball.AddComponent<AudioSource>();
         baseball.AudioSource.clip = Make.Clip(name + "Bounce", 0.3f);
-        baseball.MasterHandAnimator = Animated(ball, "DropBall", "EnableBallAnimationEvent");
+        baseball.MasterHandAnimator = Make.Animated(ball, "DropBall", "EnableBallAnimationEvent");
         baseball.Trail = trail.AddComponent<TrailRenderer>();
         baseball.GroundHitParticle = particles.AddComponent<ParticleSystem>();
         switch (name)
@@ -142,22 +142,6 @@ public static class ArenaScene
         return ball;
     }
 
-    private static GameObject Box(string name, Transform parent, Vector3 position, Vector2 size, string layer, bool trigger = false)
-    {
-        var box = Make.Add<BoxCollider2D>(name, parent, position);
-        box.size = size;
-        box.isTrigger = trigger;
-        box.gameObject.layer = LayerMask.NameToLayer(layer);
-        return box.gameObject;
-    }
-
-    private static Animator Animated(GameObject owner, string parameter, string method)
-    {
-        var animator = owner.AddComponent<Animator>();
-        animator.AttachEvent(parameter, method);
-        return animator;
-    }
-
     private static UI_HUD Hud(string name, Transform parent)
     {
         var hud = Make.Add<UI_HUD>(name, parent);
@@ -172,7 +156,7 @@ public static class ArenaScene
         status.AdditionalText = Make.Add<Text>("StatusDetailText", status.transform);
         status.AudioSource = status.gameObject.AddComponent<AudioSource>();
         status.MaleVoiceAudioClips = new[] { "Go", "One", "Two", "Three" }.Select(n => Make.Clip(n, 0.6f)).ToArray();
-        status.Animator = Animated(status.gameObject, "Count", "PlayCurrentSound");
+        status.Animator = Make.Animated(status.gameObject, "Count", "PlayCurrentSound");
         return hud;
     }
 
@@ -192,14 +176,5 @@ public static class ArenaScene
         var parentMenu = menu.AddComponent<T>();
         parentMenu.MenuItemParents = new[] { menu.transform };
         return parentMenu;
-    }
-
-    private static T Item<T>(string name, Component menu, string label) where T : UI_MenuItem
-    {
-        var item = Make.Object(name, menu.transform);
-        item.AddComponent<Button>();
-        item.AddComponent<Image>();
-        Make.Add<Text>(name, item.transform).text = label;
-        return item.AddComponent<T>();
     }
 }

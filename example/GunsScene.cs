@@ -4,13 +4,16 @@ public static class GunsScene
 {
     public static void Build()
     {
-        var ground = Box("Ground", null, new Vector3(0f, -0.5f, 0f), new Vector2(60f, 1f), "Ground");
-        ground.gameObject.layer = LayerMask.NameToLayer(Layers.Ground);
-        Box("Crate", null, new Vector3(-5f, 0.5f, 0f), Vector2.one, Tags.Crate).gameObject.AddComponent<Rigidbody2D>();
-        Box("Crate", null, new Vector3(-8f, 0.5f, 0f), Vector2.one, Tags.Crate).gameObject.AddComponent<Rigidbody2D>();
+        Make.Box("Ground", null, new Vector3(0f, -0.5f, 0f), new Vector2(60f, 1f), Layers.Ground).tag = Tags.Ground;
+        foreach (var x in new[] { -5f, -8f })
+        {
+            var crate = Make.Box("Crate", null, new Vector3(x, 0.5f, 0f), Vector2.one);
+            crate.tag = Tags.Crate;
+            crate.AddComponent<Rigidbody2D>();
+        }
         var target = Make.Add<PlayerVariables>("Target", null, new Vector3(6f, 0f, 0f));
         target.Health = 10;
-        Box("TargetBody", target.transform, new Vector3(0f, 0.5f, 0f), Vector2.one, Tags.Player);
+        Make.Box("TargetBody", target.transform, new Vector3(0f, 0.5f, 0f), Vector2.one).tag = Tags.Player;
 
         var player = Make.Object("Player", null, new Vector3(0f, 0.5f, 0f));
         Make.Object("groundCheck", player.transform, new Vector3(0f, -0.6f, 0f));
@@ -25,14 +28,6 @@ public static class GunsScene
         var camera = Make.Object("Main Camera", null, new Vector3(0f, 0f, -10f));
         camera.AddComponent<Camera>();
         camera.AddComponent<CameraConrol>();
-    }
-
-    private static BoxCollider2D Box(string name, Transform parent, Vector3 position, Vector2 size, string tag)
-    {
-        var box = Make.Add<BoxCollider2D>(name, parent, position);
-        box.size = size;
-        box.gameObject.tag = tag;
-        return box;
     }
 
     private static GunController Gun(string name, Transform player, float fireInterval, float bulletSpeed)

@@ -39,8 +39,7 @@ public static class MenuScene
         Root("PlayerControllerActivityManager").AddComponent<PlayerControllerActivityManager>();
         Root("EventSystem").AddComponent<EventSystem>();
         var global = Root("UI_Global").AddComponent<UI_Global>();
-        global.animator = global.gameObject.AddComponent<Animator>();
-        global.animator.AttachEvent("Active", "OnAnimationFinished");
+        global.animator = Make.Animated(global.gameObject, "Active", "OnAnimationFinished");
         global.OverlayImage = Make.Add<Image>("Overlay", global.transform);
         var version = Root("Version").AddComponent<Version>();
         version.VersionText = version.gameObject.AddComponent<Text>();
@@ -172,14 +171,7 @@ public static class MenuScene
 
     private static T Item<T>(string name, string label = null, Transform parent = null) where T : UI_MenuItem
     {
-        var go = Make.Object(name, parent ?? items);
-        go.AddComponent<Image>();
-        go.AddComponent<Button>();
-        if (label != null)
-        {
-            Label(go.transform, name, label);
-        }
-        return go.AddComponent<T>();
+        return Make.Item<T>(name, parent ?? items, label);
     }
 
     private static T Go<T>(string name, string label, MenuType menu, Transform parent = null) where T : UI_ChangeMenuButton

@@ -33,18 +33,9 @@ public class PlayerTests : EngineTest
 
     private static void Tap(int action) => Hold(action, Boot.Frame);
 
-    private static GameObject Box(string layer, Vector3 position, Vector2 size, bool trigger)
-    {
-        var box = Make.Add<BoxCollider2D>(layer, null, position);
-        box.size = size;
-        box.isTrigger = trigger;
-        box.gameObject.layer = LayerMask.NameToLayer(layer);
-        return box.gameObject;
-    }
-
     private static void Hurt(PlayerLogic player)
     {
-        var area = Box("EnemyDamageArea", player.transform.position + Vector3.right, Vector2.one, true);
+        var area = Make.Box("EnemyDamageArea", null, player.transform.position + Vector3.right, Vector2.one, "EnemyDamageArea", true);
         Host.Run(0.1f, Boot.Frame);
         Object.Destroy(area);
         Host.RunFrame(Boot.Frame);
@@ -155,7 +146,7 @@ public class PlayerTests : EngineTest
     public void APlayerJumpingAtAWallClimbsItAndJumpsOffTheOtherWay()
     {
         var red = Play()[0];
-        Box("Floor", new Vector3(-9.5f, -5f), new Vector2(1f, 8f), false);
+        Make.Box("Floor", null, new Vector3(-9.5f, -5f), new Vector2(1f, 8f), "Floor");
         input.SetAction(0, 1f);
         Host.Run(0.5f, Boot.Frame);
         Assert.Equal(-10.3f, red.transform.position.x, 0.01f);
