@@ -26,14 +26,14 @@ public static class PlayerPrefab
         var body = Make.Add<SpriteRenderer>("Sprite", root);
         body.sprite = Sprite.Create(BodySprite);
         var reskin = body.gameObject.AddComponent<ReskinAnimation>();
-        var indicator = Make.Add<SpriteRenderer>("Indicator", root, new Vector3(0f, 1.4f, 0f));
+        var indicator = Make.Add<SpriteRenderer>("Indicator", root, new Vector3(0f, 0.28f, 0f));
         indicator.sprite = Sprite.Create("player_indicator");
 
         var hitEachOther = Make.Object("HitEachOther", root);
         hitEachOther.layer = prefab.layer;
         hitEachOther.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 1.6f);
 
-        var kickArea = Make.Add<BaseballHit>("BaseballHit", root, new Vector3(0f, -0.2f, 0f));
+        var kickArea = Make.Add<BaseballHit>("BaseballHit", root, new Vector3(0f, -0.04f, 0f));
         var kickTrigger = kickArea.gameObject.AddComponent<BoxCollider2D>();
         kickTrigger.isTrigger = true;
         kickTrigger.size = new Vector2(2.4f, 1.2f);
@@ -53,7 +53,7 @@ public static class PlayerPrefab
         kickArea.BaseballHitParticle = Particle("KickParticle", kickArea.transform);
         kickArea.KickAudioSource = Audio("KickAudio", kickArea.transform, 0.3f);
 
-        var headHit = Make.Add<HeadHit>("HeadHit", root, new Vector3(0f, 0.8f, 0f));
+        var headHit = Make.Add<HeadHit>("HeadHit", root, new Vector3(0f, 0.16f, 0f));
         headHit.gameObject.layer = prefab.layer;
         headHit.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.3f);
         headHit.AutoKick = true;
@@ -83,8 +83,8 @@ public static class PlayerPrefab
         player.BallHit = kickArea;
         player.TargetIndicator = targetIndicator;
         player.PlayerHitEachOtherCollider = hitEachOther;
-        player.WallClimbRaycastPosition = Make.Object("WallClimbRaycast", root, new Vector3(0f, 0.4f, 0f)).transform;
-        player.throwPosition = Make.Object("ThrowPosition", root, new Vector3(0.6f, 0.2f, 0f)).transform;
+        player.WallClimbRaycastPosition = Make.Object("WallClimbRaycast", root, new Vector3(0f, 0.08f, 0f)).transform;
+        player.throwPosition = Make.Object("ThrowPosition", root, new Vector3(0.12f, 0.04f, 0f)).transform;
         player.wallClimbMask = LayerMask.GetMask("Floor");
         player.jumpHeight = 14f;
         player.KickKnockback = 4f;

@@ -145,7 +145,7 @@ public static class Program
         {
             Console.WriteLine("  " + images.Key.name + ": " + string.Join(" ", images.Select(i => i.sprite.name)));
         }
-        foreach (var body in UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c is PlayerLogic || c is Controls || c is Baseball))
+        foreach (var body in UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c is PlayerLogic || c is Controls || c is Baseball || c is Bullet))
         {
             var player = body as PlayerLogic;
             Console.WriteLine("  " + body.name + ": " + body.transform.position + (player != null ? " P" + (player.RewiredPlayerId + 1) + " " + player.ReskinAnimation.SpriteSheetName + " " + player.state : ""));

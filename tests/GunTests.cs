@@ -138,6 +138,7 @@ public class GunTests : EngineTest
         Assert.False(controls.facingRight);
         Assert.Equal(-1f, Player.transform.localScale.x);
         Assert.Equal(-1f, Inventory.GetSelectedGun().transform.localScale.x);
+        Assert.Equal(Player.transform.position.x - 0.6f, Inventory.GetSelectedGun().transform.position.x, 3);
 
         Hold("NextGun", Boot.Frame);
         Assert.Equal(-1f, Inventory.GetSelectedGun().transform.localScale.x);

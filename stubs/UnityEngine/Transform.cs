@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Transform (the engine is not available here): world position is the parent's plus the local one.
+// Stand-in for Unity's UnityEngine.Transform (the engine is not available here): world position is the parent's plus the local one scaled by the parent's scale.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -17,9 +17,13 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parentTransform == null ? localPosition : parentTransform.position + localPosition;
-            set => localPosition = parentTransform == null ? value : value - parentTransform.position;
+            get => parentTransform == null ? localPosition : parentTransform.position + Vector3.Scale(parentTransform.worldScale, localPosition);
+            set => localPosition = parentTransform == null ? value : Vector3.Scale(value - parentTransform.position, Inverse(parentTransform.worldScale));
         }
+
+        private Vector3 worldScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.worldScale, localScale);
+
+        private static Vector3 Inverse(Vector3 scale) => new Vector3(1f / scale.x, 1f / scale.y, 1f / scale.z);
 
         public Quaternion rotation
         {
