@@ -65,7 +65,9 @@ public static class ArenaScene
         ingame.WinMenu = Menu<UI_WinMenu>("WinMenu", ingame.transform);
         ingame.WinMenu.WinnerText = Make.Add<Text>("WinnerText", ingame.WinMenu.transform);
         Make.Item<UI_RematchButton>("RematchButton", ingame.WinMenu.transform, "Rematch");
-        Make.Item<UI_LevelButton>("MenuButton", ingame.WinMenu.transform, "Back to the menu").SceneName = "Menu";
+        var winBack = Make.Item<UI_LevelButton>("MenuButton", ingame.WinMenu.transform, "Back to the menu");
+        winBack.SceneName = "Menu";
+        winBack.ResumeGameAndResetTimeScale = true;
 
         Make.Add<BallObjectSpawner>("BallObjectSpawner", at, new Vector3(0f, -8f)).BallPrefabs = prefabs.Take(5).ToArray();
         var cells = new[] { new Vector3Int(-12, -8, 0), new Vector3Int(12, -8, 0), new Vector3Int(-6, -8, 0), new Vector3Int(6, -8, 0) };
@@ -81,9 +83,9 @@ public static class ArenaScene
             }
         }
 
-        Make.Box("Floor", at, new Vector3(0f, -10f), new Vector2(36f, 2f), "Ground").tag = "Ground";
-        Make.Box("WallLeft", at, new Vector3(-18f, 0f), new Vector2(2f, 22f), "Ground").tag = "Wall";
-        Make.Box("WallRight", at, new Vector3(18f, 0f), new Vector2(2f, 22f), "Ground").tag = "Wall";
+        Make.Box("Floor", at, new Vector3(0f, -10f), new Vector2(36f, 2f), "Floor").tag = "Ground";
+        Make.Box("WallLeft", at, new Vector3(-18f, 0f), new Vector2(2f, 22f), "Floor").tag = "Wall";
+        Make.Box("WallRight", at, new Vector3(18f, 0f), new Vector2(2f, 22f), "Floor").tag = "Wall";
         Make.Box("GoalLeft", at, new Vector3(-15.5f, -1f), new Vector2(2f, 16f), "Default", true).AddComponent<Goal>().Team = UI_SelectTeamMenu.PlayerTeam.TeamBlue;
         Make.Box("GoalRight", at, new Vector3(15.5f, -1f), new Vector2(2f, 16f), "Default", true).AddComponent<Goal>().Team = UI_SelectTeamMenu.PlayerTeam.TeamRed;
         Make.Box("LevelLimitBottom", at, new Vector3(0f, -14f), new Vector2(44f, 2f), "LevelLimits", true);

@@ -91,7 +91,7 @@ public class MatchTests : EngineTest
     }
 
     [Fact]
-    public void TargetPracticeEndsWhenEveryTargetIsBroken()
+    public void TargetPracticeEndsOnceWhenEveryTargetIsBroken()
     {
         var match = Play("Targets");
         Assert.True(Active("HudTargets") && !Active("Hud"));
@@ -103,8 +103,12 @@ public class MatchTests : EngineTest
             Assert.False(Active("WinMenu"));
             Put(target.transform.position);
             Assert.True(target.IsFulfilled() && target.TargetExplosion.isPlaying);
+            if (target == targets[1])
+                Put(RedScores);
         }
         Host.RunFrame(Boot.Frame);
+        Assert.Equal(MatchLogic.MatchState.MatchEnd, match.GetState());
+        Host.Run(3f, Boot.Frame);
         Assert.Equal(MatchLogic.MatchState.MatchEnd, match.GetState());
         Assert.Equal("<color=#0000FF>Blue</color>\nWINS!", Text("WinnerText"));
     }
@@ -197,7 +201,7 @@ public class MatchTests : EngineTest
 
     [Theory]
     [InlineData(BallOption.Random, 1)]
-    [InlineData(BallOption.RandomEachRound, 4)]
+    [InlineData(BallOption.RandomEachRound, 5)]
     public void TheBallKindIsChosenOnceOrEachRound(BallOption option, int kinds)
     {
         Play(ball: option);

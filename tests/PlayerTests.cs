@@ -146,12 +146,11 @@ public class PlayerTests : EngineTest
     public void APlayerJumpingAtAWallClimbsItAndJumpsOffTheOtherWay()
     {
         var red = Play()[0];
-        Make.Box("Floor", null, new Vector3(-9.5f, -5f), new Vector2(1f, 8f), "Floor");
-        input.SetAction(0, 1f);
-        Host.Run(0.5f, Boot.Frame);
-        Assert.Equal(-10.3f, red.transform.position.x, 0.01f);
+        input.SetAction(0, -1f);
+        Host.Run(1.2f, Boot.Frame);
+        Assert.Equal(-16.7f, red.transform.position.x, 0.01f);
         Tap(2);
-        input.SetAction(0, 1f);
+        input.SetAction(0, -1f);
         Host.Run(0.5f, Boot.Frame);
         input.SetAction(0, 0f);
         Assert.Equal(PlayerLogic.PlayerState.WALL_CLIMBING, red.state);
@@ -160,8 +159,8 @@ public class PlayerTests : EngineTest
         Tap(2);
         Host.Run(0.05f, Boot.Frame);
         Assert.Equal(PlayerLogic.PlayerState.ALIVE, red.state);
-        Assert.True(red.IsFacingLeft() && red.WallJumpParticle.isPlaying);
-        Assert.True(red.GetVelocity().x < -5f && red.GetVelocity().y > 15f);
+        Assert.True(!red.IsFacingLeft() && red.WallJumpParticle.isPlaying);
+        Assert.True(red.GetVelocity().x > 5f && red.GetVelocity().y > 15f);
     }
 
     [Fact]

@@ -56,7 +56,7 @@ public class StartupTests : EngineTest
             var seen = new bool[4];
             for (var i = 0; i < 4; i++)
             {
-                var value = FairRandom.Range(4, 8) - 4;
+                var value = FairRandom.Range(4, 7) - 4;
                 Assert.False(seen[value]);
                 seen[value] = true;
             }

@@ -127,6 +127,9 @@ public class MatchLogic : SingletonBehaviour<MatchLogic>
         {
             yield return new WaitForSeconds(GoalDelay);
 
+            if (state == MatchState.MatchEnd)
+                yield break;
+
             foreach (var spawner in FindObjectsOfType<ResetableObjectSpawner>())
                 spawner.RespawnObject();
 

@@ -20,7 +20,7 @@ namespace Utils
 
             if (bag.Count == 0)
             {
-                for (var i = min; i < max; i++)
+                for (var i = min; i <= max; i++)
                     bag.Add(i);
             }
 
