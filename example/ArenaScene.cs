@@ -37,6 +37,11 @@ public static class ArenaScene
         Make.Add<EventSystem>("EventSystem", at);
         var camera = Make.Add<CameraManager>("CameraManager", at, new Vector3(0f, 0f, -10f));
         camera.MainCamera = camera.gameObject.AddComponent<Camera>();
+        camera.EnableOrthoSizeSetup = true;
+        camera.OrthoSizeFullHD = 11f;
+        camera.OrthoSizeMonitor = 12f;
+        camera.OrthoSizeCRT = 14.5f;
+        camera.OrthoSizeOther = 12f;
         camera.gameObject.AddComponent<Screenshake>();
         var music = Make.Add<MusicPlayer>("MusicPlayer", at);
         music.m_source = music.gameObject.AddComponent<AudioSource>();
@@ -107,16 +112,19 @@ public static class ArenaScene
     private static GameObject Ball(string name)
     {
         var ball = Host.CreatePrefab(name);
+        ball.tag = "Baseball";
         ball.layer = LayerMask.NameToLayer("Baseball");
-        var trigger = Make.Object("Trigger", ball.transform);
-        trigger.tag = "Baseball";
-        trigger.layer = ball.layer;
+        foreach (var part in new[] { "Collider", "Trigger" })
+        {
+            var collider = Make.Object(part, ball.transform);
+            collider.tag = ball.tag;
+            collider.layer = ball.layer;
+            collider.AddComponent<CircleCollider2D>().isTrigger = part == "Trigger";
+        }
         var sprite = Make.Object("Sprite", ball.transform);
         var trail = Make.Object("Trail", ball.transform);
         var particles = Make.Object("GroundHit", ball.transform);
         var body = ball.AddComponent<Rigidbody2D>();
-        ball.AddComponent<CircleCollider2D>();
-        trigger.AddComponent<CircleCollider2D>().isTrigger = true;
         sprite.AddComponent<SpriteRenderer>().sprite = Sprite.Create(name);
         var baseball = ball.AddComponent<Baseball>();
         baseball.AudioSource = ball.AddComponent<AudioSource>();

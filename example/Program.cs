@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using DigitalRubyShared;
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -100,6 +101,14 @@ public static class Program
                 {
                     handler.OnMove(data);
                 }
+                break;
+            case "dpad":
+                var pad = UnityEngine.Object.FindObjectsOfType<PlayerLogic>().FirstOrDefault(p => p.RewiredPlayerId == int.Parse(words[1]))?.DPadScript;
+                if (pad == null)
+                {
+                    throw new ArgumentException(words[1]);
+                }
+                pad.DPadItemPanned(pad, (FingersDPadItem)Enum.Parse(typeof(FingersDPadItem), words[2], true), new PanGestureRecognizer());
                 break;
             case "wait":
                 seconds = Number(words[1]);

@@ -186,32 +186,29 @@ public class MenuTests : EngineTest, IDisposable
     {
         Open(MenuType.GraphicsSettingsMenu);
         Click("Resolution");
+        Click("Resolution");
         Click("DisplayMode");
         Click("VSync");
         Assert.Equal("< 1280 x 720 >", Shown("Resolution"));
         Assert.Equal("< Windowed >", Shown("DisplayMode"));
         Assert.Equal("< Off >", Shown("VSync"));
-        Click("Apply");
+        Assert.Contains("Screen set to 1280x720 Windowed", Printed(() => Click("Apply")));
         Assert.Equal(MenuType.GraphicsSettingsConfirmationDialog, Current);
-        Assert.Equal(1280, Screen.currentResolution.width);
         Assert.Equal(0, QualitySettings.vSyncCount);
-        Click("Keep");
+        Assert.Contains("Screen set to 1920x1080 ExclusiveFullScreen", Printed(() => Click("Revert")));
         Assert.Equal(MenuType.GraphicsSettingsMenu, Current);
+        Assert.Equal("< 1920 x 1080 >", Shown("Resolution"));
 
         Click("Resolution");
+        Click("DisplayMode");
         Click("Apply");
-        Assert.Equal(1366, Screen.currentResolution.width);
-        Click("Revert");
+        Click("Keep");
         Assert.Equal(MenuType.GraphicsSettingsMenu, Current);
-        Assert.Equal(1280, Screen.currentResolution.width);
-        Assert.Equal("< 1280 x 720 >", Shown("Resolution"));
-
-        Host.Reset();
-        Load("Menu");
-        Assert.Equal(1280, Screen.currentResolution.width);
-        Assert.Equal(720, Screen.currentResolution.height);
-        Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
-        Assert.Equal(0, QualitySettings.vSyncCount);
+        Assert.StartsWith("Screen set to 1024x768 Windowed\nVSync count set to 1\n", Printed(() =>
+        {
+            Host.Reset();
+            Load("Menu");
+        }).Replace("\r", ""));
     }
 
     [Fact]
@@ -348,6 +345,7 @@ public class MenuTests : EngineTest, IDisposable
         Save.SetString("resolution", "1366x768");
         Open(MenuType.GraphicsSettingsMenu);
         Assert.Equal("< 1366 x 768 >", Shown("Resolution"));
+        Tap(0, AnyHorizontal, -1f);
         Tap(0, AnyHorizontal, -1f);
         Tap(0, AnyHorizontal, -1f);
         Assert.Equal("< 1920 x 1080 >", Shown("Resolution"));

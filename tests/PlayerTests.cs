@@ -124,6 +124,17 @@ public class PlayerTests : EngineTest
         Assert.True(camera.transform.position.y > -2f);
     }
 
+    [Theory]
+    [InlineData(1920, 1080, FullScreenMode.ExclusiveFullScreen, 11f)]
+    [InlineData(1680, 1050, FullScreenMode.ExclusiveFullScreen, 12f)]
+    [InlineData(1024, 768, FullScreenMode.Windowed, 14.5f)]
+    public void TheCameraIsSizedByTheScreensAspect(int width, int height, FullScreenMode mode, float size)
+    {
+        Screen.SetResolution(width, height, mode);
+        Play();
+        Assert.Equal(size, Object.FindObjectOfType<CameraManager>().MainCamera.orthographicSize);
+    }
+
     [Fact]
     public void ADoubleJumpIsAllowedOnceUntilLanding()
     {
@@ -208,6 +219,16 @@ public class PlayerTests : EngineTest
         Assert.Equal(PlayerLogic.PlayerState.PASSED_OUT, players[0].state);
         Assert.Equal(4, players[0].GetPlayerVariables().Health);
         Assert.True(players[1].GetVelocity().y > 10f);
+    }
+
+    [Fact]
+    public void ABallAtAPlayersHeadIsHeadedAwayFromIt()
+    {
+        var red = Play()[0];
+        Ball().transform.position = red.transform.position + new Vector3(0.3f, 1.4f);
+        Host.Run(0.1f, Boot.Frame);
+        Assert.True(Ball().Body.velocity.y > 5f);
+        Assert.True(red.GetComponentInChildren<HeadHit>().BaseballHitParticle.isPlaying);
     }
 
     [Fact]

@@ -10,16 +10,15 @@ public class StartupTests : EngineTest
     public void StartupInitializerAppliesSavedGraphicsSettingsOrTheDefaults()
     {
         new GameObject("Startup").AddComponent<StartupInitializer>();
-        Assert.Equal(Screen.resolutions[3].width, Screen.currentResolution.width);
+        Assert.Equal(1920, Screen.currentResolution.width);
         Assert.Equal(FullScreenMode.ExclusiveFullScreen, Screen.fullScreenMode);
         Assert.Equal(1, QualitySettings.vSyncCount);
 
-        Save.SetString("resolution", "1280x720");
+        Save.SetString("resolution", "1024x768");
         Save.SetInt("fullscreen_mode", (int)FullScreenMode.Windowed);
         Save.SetInt("vsync_count", 0);
         new GameObject("Startup").AddComponent<StartupInitializer>();
-        Assert.Equal(1280, Screen.currentResolution.width);
-        Assert.Equal(720, Screen.currentResolution.height);
+        Assert.Equal(4f / 3f, new GameObject("Camera").AddComponent<Camera>().aspect, 3);
         Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
         Assert.Equal(0, QualitySettings.vSyncCount);
     }
@@ -39,7 +38,7 @@ public class StartupTests : EngineTest
     [Fact]
     public void ResolutionUtilFallsBackToTheCurrentResolution()
     {
-        Screen.SetResolution(1366, 768, FullScreenMode.Windowed);
+        Screen.SetResolution(1366, 768, FullScreenMode.ExclusiveFullScreen);
         foreach (var text in new[] { "", "1280", "axb", "1280x" })
         {
             Assert.Equal(1366, ResolutionUtil.ResolutionFromString(text).width);

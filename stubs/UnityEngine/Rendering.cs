@@ -81,7 +81,7 @@ namespace UnityEngine
     {
         public float orthographicSize { get; set; } = 5f;
 
-        public float aspect => (float)Screen.currentResolution.width / Screen.currentResolution.height;
+        public float aspect => (float)Screen.window.width / Screen.window.height;
     }
 
     public static class Gizmos

@@ -1,11 +1,13 @@
-// Stand-in for Unity's Screen and QualitySettings: a fixed stand-in monitor that prints the modes it is set to, no display here.
+// Stand-in for Unity's Screen and QualitySettings: a fixed stand-in monitor that prints the modes it is set to, no display here; only exclusive full screen changes its resolution.
 using System;
 
 namespace UnityEngine
 {
     public static class Screen
     {
+        private static readonly Resolution desktop = new Resolution { width = 1920, height = 1080 };
         private static Resolution current;
+        internal static Resolution window;
 
         static Screen()
         {
@@ -19,9 +21,11 @@ namespace UnityEngine
             {
                 return new[]
                 {
+                    new Resolution { width = 1024, height = 768 },
                     new Resolution { width = 1280, height = 720 },
                     new Resolution { width = 1366, height = 768 },
                     new Resolution { width = 1600, height = 900 },
+                    new Resolution { width = 1680, height = 1050 },
                     new Resolution { width = 1920, height = 1080 }
                 };
             }
@@ -36,14 +40,15 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {
-            current = new Resolution { width = width, height = height };
+            window = new Resolution { width = width, height = height };
+            current = fullscreenMode == FullScreenMode.ExclusiveFullScreen ? window : desktop;
             fullScreenMode = fullscreenMode;
             Console.WriteLine("Screen set to " + width + "x" + height + " " + fullscreenMode);
         }
 
         private static void Restore()
         {
-            current = new Resolution { width = 1920, height = 1080 };
+            current = window = desktop;
             fullScreenMode = FullScreenMode.FullScreenWindow;
         }
     }
