@@ -77,6 +77,7 @@ public static class MenuScene
         team.ControllerColorDetached = Color.black;
         team.ReadyMessage = Label(team.transform, "Ready", "Ready! Player 0: jump to go on, block to wait").gameObject;
         team.ReadyMessage.AddComponent<ReadyMessage>();
+        Make.Animated(team.ReadyMessage, null, "PlaySound");
         team.BackButton = Back(MenuType.MainMenu);
         team.HiddenToSelectLevelMenu = Go<UI_ChangeMenuButton>("ToArenaMenu", null, MenuType.SelectArenaMenu, team.transform);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using DigitalRubyShared;
@@ -13,8 +14,18 @@ public static class Program
     private static readonly string[] actions =
         { "horizontal", "vertical", "jump", "block", "pause", "charge", "aimup", "aimdown", "submit", "anyhorizontal" };
 
+    private static readonly List<string> sounds = new List<string>();
+    private static string music = "stopped";
+
     public static void Main()
     {
+        AudioSource.Started += (source, clip) =>
+        {
+            if (source.GetComponent<MusicPlayer>() == null && !sounds.Contains(clip.name))
+            {
+                sounds.Add(clip.name);
+            }
+        };
         Boot.Start();
         Print();
         string line;
@@ -158,6 +169,18 @@ public static class Program
         {
             var player = body as PlayerLogic;
             Console.WriteLine("  " + body.name + ": " + body.transform.position + (player != null ? " P" + (player.RewiredPlayerId + 1) + " " + player.ReskinAnimation.SpriteSheetName + " " + player.state : ""));
+        }
+        foreach (var sound in sounds)
+        {
+            Console.WriteLine("  sound: " + sound);
+        }
+        sounds.Clear();
+        var musicPlayer = UnityEngine.Object.FindObjectOfType<MusicPlayer>();
+        var playing = musicPlayer != null && musicPlayer.IsPlaying() ? musicPlayer.m_source.clip.name : "stopped";
+        if (playing != music)
+        {
+            Console.WriteLine("  music: " + playing);
+            music = playing;
         }
     }
 }

@@ -153,9 +153,11 @@ public class MenuTests : EngineTest, IDisposable
         Tap(0, Jump);
         Click("Play");
         Assert.Equal(MenuType.SelectTeamMenu, Current);
+        Host.Run(1f);
         Tap(0, Horizontal, -1f);
         Tap(1, Horizontal, 1f);
         Assert.NotNull(GameObject.Find("Ready"));
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip?.name == "Cheer" && s.isPlaying);
         Tap(0, Jump);
         Assert.Equal(MenuType.SelectArenaMenu, Current);
         Assert.Equal(new[] { (0, Team.TeamRed), (1, Team.TeamBlue) }, Settings.PlayerSlots.Select(s => (s.RewiredPlayerId, s.PlayerTeam)));

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator: clips are art and not here, so it keeps parameters and the state played; the host attaches animation events to parameters.
+// Stand-in for Unity's Animator: clips are art and not here, so it keeps parameters and the state played; the host attaches animation events to parameters, or with a null parameter to the entry state, entered when the object is enabled.
 using System;
 using System.Collections.Generic;
 
@@ -61,6 +61,11 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime)
         {
             state = stateName;
+        }
+
+        private void OnEnable()
+        {
+            Raise(null);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio (AudioSource, AudioClip, UnityEngine.Audio's AudioMixer): no sound output here, the parts keep state and the mixer prints the levels it is set to.
+// Stand-in for Unity's audio (AudioSource, AudioClip, UnityEngine.Audio's AudioMixer): no sound output here, the parts keep state, a source tells the host each clip it starts and the mixer prints the levels it is set to.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +26,8 @@ namespace UnityEngine
         [NonSerialized] private bool playing;
         [NonSerialized] private float playStart;
         [NonSerialized] private float oneShotEnd = -1f;
+
+        public static event Action<AudioSource, AudioClip> Started;
 
         public AudioClip clip { get; set; }
 
@@ -62,6 +64,10 @@ namespace UnityEngine
         {
             playing = clip != null;
             playStart = Time.realtimeSinceStartup;
+            if (playing)
+            {
+                Started?.Invoke(this, clip);
+            }
         }
 
         public void Stop()
@@ -75,6 +81,7 @@ namespace UnityEngine
             if (clip != null)
             {
                 oneShotEnd = Mathf.Max(oneShotEnd, Time.realtimeSinceStartup + clip.length);
+                Started?.Invoke(this, clip);
             }
         }
     }
