@@ -114,6 +114,7 @@ public class CaveTests : EngineTest
         var at = player.transform.position;
         var block = Spawn(data.GetTilePrefab('2'), at.x + 1f, at.y + 1f);
         var snake = Spawn(data.floorEnemyPrefab, at.x - 2.2f, at.y);
+        snake.GetComponent<Snake>().runSpeed = 0f;
         var button = GameObject.Find("BombButton").GetComponent<Button>();
 
         button.onClick.Invoke();
@@ -271,6 +272,39 @@ public class CaveTests : EngineTest
             Walk(n % 2 == 0 ? -1f : 1f);
         }
         Assert.True(web == null);
+    }
+
+    [Fact]
+    public void AWokenSnakeWalksUntilAWallAndTurns()
+    {
+        PlayerOnFloor();
+        Spawn(data.GetTilePrefab('2'), -5f, 0f);
+        var snake = Spawn(data.floorEnemyPrefab, -2f, 1f).transform;
+        var path = new List<Vector3>();
+        for (var n = 0; n < 30; n++)
+        {
+            Run(Boot.Frame);
+            path.Add(snake.position);
+        }
+        Assert.InRange(path.Min(p => p.x), -4.15f, -4.05f);
+        Assert.True(path.Last().x > -3f);
+        Assert.Equal(-0.2f, path.Last().y, 2);
+    }
+
+    [Fact]
+    public void ASpiderLeapsAtThePlayerBesideItHurtsItAndLandsReadyToLeapAgain()
+    {
+        var player = PlayerOnFloor();
+        var spider = Spawn(data.ceilingEnemyPrefab, -2f, 0f).GetComponent<Spider>();
+        Run(0.5f);
+        Assert.Equal(3, player.GetPlayerVariables().Health);
+        Assert.True(spider.transform.position.y > 2.5f);
+        Run(0.6f);
+        Assert.InRange(spider.transform.position.x, 5f, 8f);
+        Assert.Equal(-0.2f, spider.transform.position.y, 2);
+        spider.Jump(false);
+        Run(0.1f);
+        Assert.True(spider.transform.position.y > 0.5f);
     }
 
     [Fact]
