@@ -29,6 +29,7 @@ public static class CaveScene
         }
 
         var player = PlayerPrefab.Build();
+        Object.DestroyImmediate(player.transform.Find("HeadHit").GetComponent<BoxCollider2D>());
         var logic = player.GetComponent<PlayerLogic>();
         logic.bombPrefab = Bomb();
         logic.scale = new Vector3(2.5f, 2.5f, 1f);
