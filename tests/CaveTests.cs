@@ -302,7 +302,7 @@ public class CaveTests : EngineTest
         Run(0.6f);
         Assert.InRange(spider.transform.position.x, 5f, 8f);
         Assert.Equal(-0.2f, spider.transform.position.y, 2);
-        spider.Jump(false);
+        spider.Jump(true);
         Run(0.1f);
         Assert.True(spider.transform.position.y > 0.5f);
     }

@@ -23,7 +23,7 @@ public class Spider : Enemy
             return;
 
         base.Jump(jumpDirRight);
-        _velocity.x = jumpDirRight ? -runSpeed : runSpeed;
+        _velocity.x = jumpDirRight ? runSpeed : -runSpeed;
         _velocity.y = Mathf.Sqrt(2f * jumpHeight * -gravity);
     }
 }

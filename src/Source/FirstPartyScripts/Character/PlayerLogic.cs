@@ -1113,7 +1113,7 @@ public class PlayerLogic : BaseCharacterLogic
             {
                 left = false;
             }
-            collider.gameObject.transform.parent.GetComponent<Spider>().Jump(left);
+            collider.gameObject.transform.parent.GetComponent<Spider>().Jump(!left);
         }
     }
 
