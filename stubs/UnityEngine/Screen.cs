@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Screen
     {
         private static readonly Resolution desktop = new Resolution { width = 1920, height = 1080 };
-        private static Resolution current;
         internal static Resolution window;
 
         static Screen()
@@ -33,7 +32,7 @@ namespace UnityEngine
 
         public static Resolution currentResolution
         {
-            get { return current; }
+            get { return fullScreenMode == FullScreenMode.ExclusiveFullScreen ? window : desktop; }
         }
 
         public static FullScreenMode fullScreenMode { get; set; }
@@ -41,14 +40,13 @@ namespace UnityEngine
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
         {
             window = new Resolution { width = width, height = height };
-            current = fullscreenMode == FullScreenMode.ExclusiveFullScreen ? window : desktop;
             fullScreenMode = fullscreenMode;
             Console.WriteLine("Screen set to " + width + "x" + height + " " + fullscreenMode);
         }
 
         private static void Restore()
         {
-            current = window = desktop;
+            window = desktop;
             fullScreenMode = FullScreenMode.FullScreenWindow;
         }
     }
