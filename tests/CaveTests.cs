@@ -132,6 +132,7 @@ public class CaveTests : EngineTest
         Assert.True(snake == null);
         Assert.True(far != null && block != null);
         Assert.NotNull(GameObject.Find("EnemyDeath(Clone)"));
+        Assert.NotNull(GameObject.Find("Explosion(Clone)"));
         Assert.True(player.GetPlayerVariables().Health < 1);
         Assert.Equal(PlayerLogic.PlayerState.DEAD, player.state);
     }

@@ -37,7 +37,7 @@ public class Bomb : MonoBehaviour
 	        state = BombState.EXPLODED;
 	        stateTime = 0;
 
-	        Instantiate(explosionPrefab, transform.position, Quaternion.identity, transform);
+	        Instantiate(explosionPrefab, transform.position, Quaternion.identity);
 
 	        var objs = Physics2D.OverlapCircleAll(transform.position, radius);
 	        foreach (var o in objs)
