@@ -217,6 +217,22 @@ public class CaveTests : EngineTest
     }
 
     [Fact]
+    public void ARoomWithWindowsLineEndingsPutsEachFloorEnemyOnItsOwnCell()
+    {
+        Load("Cave");
+        Find<LevelData>().floorEnemyChance = 1f;
+        var room = Spawn(Resources.LoadAll<GameObject>("Rooms/1")[0], 0f, 0f).GetComponent<Room>();
+        room.roomTiles = room.roomTiles.Replace("\n", "\r\n");
+        room.enabled = false;
+        room.enabled = true;
+        room.GenerateRoom(LevelGenerator.RoomType.NORMAL);
+        var cells = Object.FindObjectsOfType<Snake>().Select(s => (x: (int)s.transform.position.x, y: (int)s.transform.position.y)).ToArray();
+        Assert.True(cells.Length > 1);
+        Assert.Equal(cells.Length, cells.Distinct().Count());
+        Assert.All(cells, c => Assert.True(room.GetTileData()[c.x, c.y].TileType == '0' && room.GetTileData()[c.x, c.y - 1].TileType == '1'));
+    }
+
+    [Fact]
     public void TreasureIsCountedOnce()
     {
         var player = PlayerOnFloor();

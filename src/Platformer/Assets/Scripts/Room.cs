@@ -98,7 +98,7 @@ public class Room : MonoBehaviour
             Debug.LogError("Invalid line endings found");
             while(roomTiles.IndexOf('\r') > 0)
             {
-                roomTiles = roomTiles.Remove(roomTiles.IndexOf('\r'));
+                roomTiles = roomTiles.Remove(roomTiles.IndexOf('\r'), 1);
             }
         }
     }
@@ -249,7 +249,7 @@ public class Room : MonoBehaviour
                         var enemyObj = levelData.GetFloorEnemy();
                         if (enemyObj != null)
                         {
-                            Instantiate(enemyObj, transform.position + new Vector3(possibleRanges[0].startX, possibleRanges[0].startY, 0), Quaternion.identity, transform);
+                            Instantiate(enemyObj, transform.position + new Vector3(x, y, 0), Quaternion.identity, transform);
                         }
                     }
 
