@@ -348,4 +348,18 @@ public class CaveTests : EngineTest
         Run(1f);
         Assert.Single(Object.FindObjectsOfType<PickUpable>(), p => p.name == "Arrow(Clone)");
     }
+
+    [Fact]
+    public void ATrapFacingAWallTurnsAndFiresAwayFromIt()
+    {
+        Load("Cave");
+        var trap = Object.Instantiate(FromRoom<Trap>(1)).GetComponent<Trap>();
+        trap.transform.position = new Vector3(100f, 100f);
+        trap.transform.rotation = Quaternion.identity;
+        Spawn(Find<LevelData>().GetTilePrefab('2'), 101f, 100f);
+        Run(0.1f);
+        trap.SetAlive();
+        Run(0.5f);
+        Assert.True(GameObject.Find("Arrow(Clone)").GetComponent<Rigidbody2D>().velocity.x < 0f);
+    }
 }

@@ -55,7 +55,7 @@ public class Trap : MonoBehaviour
         
         var projectile = Instantiate(projectilePrefab, projectileShootPosition.position, Quaternion.identity, transform);
         projectile.GetComponent<PickUpable>().SetOriginalParent(transform);
-        projectile.GetComponent<PickUpable>().Throw(transform.right * projectileForce);
+        projectile.GetComponent<PickUpable>().Throw(transform.right * Mathf.Sign(transform.localScale.x) * projectileForce);
         yield return null;
     }
 
