@@ -93,6 +93,9 @@ public class GunTests : EngineTest
         Assert.Same(machineGun, Inventory.GetSelectedGun());
         Hold("PreviousGun", Boot.Frame);
         Assert.Same(pistol, Inventory.GetSelectedGun());
+
+        Hold("NextGun", 2 * Boot.Frame);
+        Assert.Same(machineGun, Inventory.GetSelectedGun());
     }
 
     [Fact]

@@ -51,11 +51,11 @@ public class Controls : MonoBehaviour
 			shooting = false;
 		}
 
-	    if (Input.GetButton("PreviousGun"))
+	    if (Input.GetButtonDown("PreviousGun"))
 	    {
 	        gunInventory.PreviousGun();
 	    }
-	    if (Input.GetButton("NextGun"))
+	    if (Input.GetButtonDown("NextGun"))
 	    {
 	        gunInventory.NextGun();
 	    }
