@@ -55,7 +55,7 @@ public class Enemy : BaseCharacterLogic
     public void TakeDamage()
     {
         health -= 1;
-        if (health < 1)
+        if (health < 1 && state != EnemyState.DEAD)
         {
             SetDead();
         }
