@@ -246,7 +246,7 @@ public class LevelGenerator : MonoBehaviour
 
                     if (currTile.type == TileType.BACKGROUND && currTile.type != TileType.UNDEFINED && GetTile(levelTiles, x, y - 1).IsSolid())
                     {
-                        if (GetTile(levelTiles, x - 1, y).IsSolid() && GetTile(levelTiles, x + 1, y).IsSolid())
+                        if (GetTile(levelTiles, x - 1, y).IsSolid() && GetTile(levelTiles, x + 1, y).IsSolid() && currTile.GetComponentInChildren<SpiderWeb>() == null)
                         {
                             levelData.SpawnWeb(currTile.transform, 0, 0);
                         }
