@@ -64,7 +64,7 @@ public class Room : MonoBehaviour
         if (Application.isPlaying)
             return;
 
-        if (rawData != null && rawData.Length > 0)
+        if (rawData != null && rawData.Length > 0 && rawData.Length >= width * height)
         {
             var sb = new System.Text.StringBuilder();
             for (int i = 0; i < height; i++)
