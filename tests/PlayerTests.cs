@@ -174,6 +174,38 @@ public class PlayerTests : EngineTest
         Assert.True(red.GetVelocity().x > 5f && red.GetVelocity().y > 15f);
     }
 
+    [Theory]
+    [InlineData(false, 1f / 30f)]
+    [InlineData(true, 1f / 40f)]
+    public void AKickOrAWallJumpSettlesAtALowerFrameRate(bool wallJump, float frame)
+    {
+        var red = Play()[0];
+        if (wallJump)
+        {
+            input.SetAction(0, -1f);
+            Host.Run(1.2f, Boot.Frame);
+            Tap(2);
+            input.SetAction(0, -1f);
+            Host.Run(0.5f, Boot.Frame);
+            input.SetAction(0, 0f);
+            input.SetAction(2, 1f);
+            Host.RunFrame(frame);
+            input.SetAction(2, 0f);
+        }
+        else
+        {
+            KickBall(red);
+        }
+        Host.Run(2f, frame);
+        var x = red.transform.position.x;
+        Host.Run(0.5f, frame);
+        Assert.Equal(x, red.transform.position.x);
+        input.SetAction(0, 1f);
+        Host.Run(0.5f, frame);
+        input.SetAction(0, 0f);
+        Assert.True(red.transform.position.x > x + 2f);
+    }
+
     [Fact]
     public void DamagePassesThePlayerOutThenLeavesItImmuneAndTheLastHealthKillsIt()
     {

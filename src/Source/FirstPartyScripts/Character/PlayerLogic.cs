@@ -740,11 +740,11 @@ public class PlayerLogic : BaseCharacterLogic
             _velocity.x = pendingSlideTackle;
             if (pendingSlideTackle > 0)
             {
-                pendingSlideTackle -= Time.deltaTime * 10;
+                pendingSlideTackle = Mathf.Max(pendingSlideTackle - Time.deltaTime * 10, 0f);
             }
             else if (pendingSlideTackle < 0)
             {
-                pendingSlideTackle += Time.deltaTime * 10;
+                pendingSlideTackle = Mathf.Clamp(pendingSlideTackle + Time.deltaTime * 10, pendingSlideTackle, 0f);
             }
         }
         if (!Approximately(pendingWallJump, 0f))
@@ -753,11 +753,11 @@ public class PlayerLogic : BaseCharacterLogic
             _velocity.x += pendingWallJump;
             if (pendingWallJump > 0)
             {
-                pendingWallJump -= Time.deltaTime * 15;
+                pendingWallJump = Mathf.Max(pendingWallJump - Time.deltaTime * 15, 0f);
             }
             else if (pendingWallJump < 0)
             {
-                pendingWallJump += Time.deltaTime * 15;
+                pendingWallJump = Mathf.Clamp(pendingWallJump + Time.deltaTime * 15, pendingWallJump, 0f);
             }
         }
         if (!Approximately(pendingKnockback, 0f))
@@ -765,11 +765,11 @@ public class PlayerLogic : BaseCharacterLogic
             _velocity.x = pendingKnockback;
             if (pendingKnockback > 0)
             {
-                pendingKnockback -= Time.deltaTime * 10;
+                pendingKnockback = Mathf.Max(pendingKnockback - Time.deltaTime * 10, 0f);
             }
             else if (pendingKnockback < 0)
             {
-                pendingKnockback += Time.deltaTime * 10;
+                pendingKnockback = Mathf.Clamp(pendingKnockback + Time.deltaTime * 10, pendingKnockback, 0f);
             }
         }
 
