@@ -207,15 +207,13 @@ public class PlayerTests : EngineTest
     }
 
     [Fact]
-    public void DamagePassesThePlayerOutThenLeavesItImmuneAndTheLastHealthKillsIt()
+    public void EnemyDamageHurtsWithoutPassingOutThenLeavesThePlayerImmuneAndTheLastHealthKillsIt()
     {
         var red = Play()[0];
         red.GetPlayerVariables().Health = 2;
         Hurt(red);
-        Assert.Equal(PlayerLogic.PlayerState.PASSED_OUT, red.state);
-        Assert.Equal(1, red.GetPlayerVariables().Health);
-        Host.Run(2f, Boot.Frame);
         Assert.Equal(PlayerLogic.PlayerState.ALIVE, red.state);
+        Assert.Equal(1, red.GetPlayerVariables().Health);
         Assert.Equal(LayerMask.NameToLayer("Player Immune"), red.gameObject.layer);
         Hurt(red);
         Assert.Equal(1, red.GetPlayerVariables().Health);

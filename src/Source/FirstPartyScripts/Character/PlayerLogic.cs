@@ -1003,7 +1003,7 @@ public class PlayerLogic : BaseCharacterLogic
             return;
 
         int health = playerVariables.Health - damage;
-        if (health >= 1)
+        if (health >= 1 && passOut)
         {
             SetPassedOut();
         }
@@ -1019,6 +1019,7 @@ public class PlayerLogic : BaseCharacterLogic
             if (!passOut)
             {
                 _animator.SetTrigger("Damaged");
+                damageImmunityTimer.Reset();
             }
         }
 
