@@ -283,7 +283,7 @@ public class PlayerLogic : BaseCharacterLogic
                 up = true;
             }
 
-            if (valy < -0.1)
+            if (valy < -0.1 || rewiredPlayer.controllers.hasKeyboard && Input.GetKey(KeyCode.DownArrow))
             {
                 down = true;
             }
@@ -726,7 +726,7 @@ public class PlayerLogic : BaseCharacterLogic
 
         if (_controller.isGrounded)
         {
-            if (down || Input.GetKey(KeyCode.DownArrow))
+            if (down)
             {
                 _velocity.y *= 3;
                 _controller.ignoreOneWayPlatformsThisFrame = true;
