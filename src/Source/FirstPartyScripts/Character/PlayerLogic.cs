@@ -624,7 +624,8 @@ public class PlayerLogic : BaseCharacterLogic
 
         if (_controller.collisionState.becameGroundedThisFrame)
         {
-            SetAlive();
+            if (state != PlayerState.PASSED_OUT)
+                SetAlive();
 
             if (_controller.velocity.y < -7f)
             {
