@@ -91,6 +91,27 @@ public class MatchTests : EngineTest
     }
 
     [Fact]
+    public void AGoalsSlowMotionStillStepsThePhysicsEachFrameAndItsShakeLeavesTheCameraAtRest()
+    {
+        Play();
+        Host.Run(2.5f, Boot.Frame);
+        var camera = Object.FindObjectOfType<CameraManager>();
+        camera.AllowFollow = true;
+        camera.Target = GameObject.Find("Floor").transform;
+        camera.DeadZoneSize = new Vector2(40f, 30f);
+        Put(RedScores);
+        Ball().Body.velocity = Vector2.up;
+        var heights = Enumerable.Range(0, 30).Select(_ =>
+        {
+            Host.RunFrame(Boot.Frame);
+            return Ball().transform.position.y;
+        }).Distinct().Count();
+        Assert.True(heights > 20);
+        Host.Run(3f, Boot.Frame);
+        Assert.Equal(new Vector3(0f, 0f, -10f), camera.transform.position);
+    }
+
+    [Fact]
     public void TargetPracticeEndsOnceWhenEveryTargetIsBroken()
     {
         var match = Play("Targets");

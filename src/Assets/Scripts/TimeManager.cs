@@ -29,7 +29,7 @@ public class TimeManager : SingletonBehaviour<TimeManager>
     {
         kick = false;
         Time.timeScale = slowdownFactor;
-        Time.fixedDeltaTime = Time.timeScale * .2f;
+        Time.fixedDeltaTime = Time.timeScale * .02f;
     }
 
     public void DoKickSlowmotion(float chargeFactor)
@@ -38,6 +38,6 @@ public class TimeManager : SingletonBehaviour<TimeManager>
         this.chargeFactor = chargeFactor;
 
         Time.timeScale = kickSlowdownFactor;
-        Time.fixedDeltaTime = Time.timeScale * .2f;
+        Time.fixedDeltaTime = Time.timeScale * .02f;
     }
 }
