@@ -19,10 +19,12 @@ public class TimeManager : SingletonBehaviour<TimeManager>
         if (kick)
         {
             Time.timeScale = Mathf.Clamp(Time.timeScale + 1f / kickSlowdownLength / chargeFactor * Time.unscaledDeltaTime, 0f, DefaultTimeScale);
+            Time.fixedDeltaTime = Time.timeScale * .02f;
             return;
         }
 
         Time.timeScale = Mathf.Clamp(Time.timeScale + 1f / slowdownLength * Time.unscaledDeltaTime, 0f, DefaultTimeScale);
+        Time.fixedDeltaTime = Time.timeScale * .02f;
     }
 
     public void DoSlowMotion()
