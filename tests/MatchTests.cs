@@ -112,6 +112,23 @@ public class MatchTests : EngineTest
     }
 
     [Fact]
+    public void MusicStartedAfterAFadeOutOrAFadingStopIsHeard()
+    {
+        Play();
+        var music = MusicPlayer.Instance;
+        music.PlayMusic(Make.ClipData("Theme", 10f));
+        music.FadeOut(1f);
+        Host.Run(1.1f, Boot.Frame);
+        music.PlayMusic(Make.ClipData("Theme", 10f));
+        Assert.True(music.IsPlaying());
+        Assert.Equal(1f, music.m_source.volume);
+        music.StopMusic(true);
+        Host.Run(1.1f, Boot.Frame);
+        music.PlayMusic(Make.ClipData("Theme", 10f));
+        Assert.Equal(1f, music.m_source.volume);
+    }
+
+    [Fact]
     public void TargetPracticeEndsOnceWhenEveryTargetIsBroken()
     {
         var match = Play("Targets");

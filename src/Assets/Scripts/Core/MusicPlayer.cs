@@ -24,6 +24,7 @@ public class MusicPlayer : SingletonBehaviour<MusicPlayer>
             }
             else
             {
+                m_source.volume = music.Volume;
                 m_source.clip = music.Clip;
                 m_source.loop = true;
                 m_source.Play();
