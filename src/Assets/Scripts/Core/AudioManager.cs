@@ -75,6 +75,8 @@ public class PooledAudioSource : MonoBehaviour
     {
         InUse = true;
         yield return new WaitForSeconds(length);
+        while (ASource.loop && ASource.isPlaying)
+            yield return null;
         InUse = false;
     }
 }
