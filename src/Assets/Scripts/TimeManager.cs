@@ -19,17 +19,19 @@ public class TimeManager : SingletonBehaviour<TimeManager>
         if (kick)
         {
             Time.timeScale = Mathf.Clamp(Time.timeScale + 1f / kickSlowdownLength / chargeFactor * Time.unscaledDeltaTime, 0f, DefaultTimeScale);
+            Time.fixedDeltaTime = Time.timeScale * .02f;
             return;
         }
 
         Time.timeScale = Mathf.Clamp(Time.timeScale + 1f / slowdownLength * Time.unscaledDeltaTime, 0f, DefaultTimeScale);
+        Time.fixedDeltaTime = Time.timeScale * .02f;
     }
 
     public void DoSlowMotion()
     {
         kick = false;
         Time.timeScale = slowdownFactor;
-        Time.fixedDeltaTime = Time.timeScale * .2f;
+        Time.fixedDeltaTime = Time.timeScale * .02f;
     }
 
     public void DoKickSlowmotion(float chargeFactor)
@@ -38,6 +40,6 @@ public class TimeManager : SingletonBehaviour<TimeManager>
         this.chargeFactor = chargeFactor;
 
         Time.timeScale = kickSlowdownFactor;
-        Time.fixedDeltaTime = Time.timeScale * .2f;
+        Time.fixedDeltaTime = Time.timeScale * .02f;
     }
 }

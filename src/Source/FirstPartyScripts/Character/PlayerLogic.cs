@@ -283,7 +283,7 @@ public class PlayerLogic : BaseCharacterLogic
                 up = true;
             }
 
-            if (valy < -0.1)
+            if (valy < -0.1 || rewiredPlayer.controllers.hasKeyboard && Input.GetKey(KeyCode.DownArrow))
             {
                 down = true;
             }
@@ -624,7 +624,8 @@ public class PlayerLogic : BaseCharacterLogic
 
         if (_controller.collisionState.becameGroundedThisFrame)
         {
-            SetAlive();
+            if (state != PlayerState.PASSED_OUT)
+                SetAlive();
 
             if (_controller.velocity.y < -7f)
             {
@@ -726,7 +727,7 @@ public class PlayerLogic : BaseCharacterLogic
 
         if (_controller.isGrounded)
         {
-            if (down || Input.GetKey(KeyCode.DownArrow))
+            if (down)
             {
                 _velocity.y *= 3;
                 _controller.ignoreOneWayPlatformsThisFrame = true;
@@ -740,11 +741,11 @@ public class PlayerLogic : BaseCharacterLogic
             _velocity.x = pendingSlideTackle;
             if (pendingSlideTackle > 0)
             {
-                pendingSlideTackle -= Time.deltaTime * 10;
+                pendingSlideTackle = Mathf.Max(pendingSlideTackle - Time.deltaTime * 10, 0f);
             }
             else if (pendingSlideTackle < 0)
             {
-                pendingSlideTackle += Time.deltaTime * 10;
+                pendingSlideTackle = Mathf.Clamp(pendingSlideTackle + Time.deltaTime * 10, pendingSlideTackle, 0f);
             }
         }
         if (!Approximately(pendingWallJump, 0f))
@@ -753,11 +754,11 @@ public class PlayerLogic : BaseCharacterLogic
             _velocity.x += pendingWallJump;
             if (pendingWallJump > 0)
             {
-                pendingWallJump -= Time.deltaTime * 15;
+                pendingWallJump = Mathf.Max(pendingWallJump - Time.deltaTime * 15, 0f);
             }
             else if (pendingWallJump < 0)
             {
-                pendingWallJump += Time.deltaTime * 15;
+                pendingWallJump = Mathf.Clamp(pendingWallJump + Time.deltaTime * 15, pendingWallJump, 0f);
             }
         }
         if (!Approximately(pendingKnockback, 0f))
@@ -765,11 +766,11 @@ public class PlayerLogic : BaseCharacterLogic
             _velocity.x = pendingKnockback;
             if (pendingKnockback > 0)
             {
-                pendingKnockback -= Time.deltaTime * 10;
+                pendingKnockback = Mathf.Max(pendingKnockback - Time.deltaTime * 10, 0f);
             }
             else if (pendingKnockback < 0)
             {
-                pendingKnockback += Time.deltaTime * 10;
+                pendingKnockback = Mathf.Clamp(pendingKnockback + Time.deltaTime * 10, pendingKnockback, 0f);
             }
         }
 
@@ -1003,7 +1004,7 @@ public class PlayerLogic : BaseCharacterLogic
             return;
 
         int health = playerVariables.Health - damage;
-        if (health >= 1)
+        if (health >= 1 && passOut)
         {
             SetPassedOut();
         }
@@ -1019,6 +1020,7 @@ public class PlayerLogic : BaseCharacterLogic
             if (!passOut)
             {
                 _animator.SetTrigger("Damaged");
+                damageImmunityTimer.Reset();
             }
         }
 
