@@ -342,7 +342,7 @@ public class MenuTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void TheResolutionBarStartsAtTheSavedResolutionAndFailsOnOneTheMonitorLacks()
+    public void TheResolutionBarStartsAtTheSavedResolutionOrTheFirstWhenTheMonitorLacksIt()
     {
         Save.SetString("resolution", "1366x768");
         Open(MenuType.GraphicsSettingsMenu);
@@ -355,7 +355,8 @@ public class MenuTests : EngineTest, IDisposable
         Save.SetString("resolution", "800x600");
         Open(MenuType.MainMenu);
         Open(MenuType.GraphicsSettingsMenu);
-        Assert.Contains(Host.Exceptions, e => e.Message.StartsWith("Could not find current resolution"));
+        Assert.Empty(Host.Exceptions);
+        Assert.Equal("< 1024 x 768 >", Shown("Resolution"));
     }
 
     [Fact]

@@ -49,7 +49,7 @@ public class UI_ResolutionSettingsBar : MonoBehaviour
             index++;
         }
 
-        throw new System.Exception("Could not find current resolution from game resolutions. This should not happen.");
+        return 0;
     }
 
     public void Next()
