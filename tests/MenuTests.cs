@@ -291,7 +291,7 @@ public class MenuTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void ATeamHoldsTwoAndTheFirstPlayerConfirmsOnceBothTeamsHaveOne()
+    public void ATeamHoldsTwoAndAnyPlayerConfirmsOrWaitsOnceBothTeamsHaveOne()
     {
         ReInput.players.GetPlayer(1).Connect(ControllerType.Joystick);
         ReInput.players.GetPlayer(2).Connect(ControllerType.Joystick);
@@ -307,9 +307,7 @@ public class MenuTests : EngineTest, IDisposable
         Tap(2, Horizontal, 1f);
         Assert.True(menu.ReadyMessage.activeSelf);
         Assert.False(menu.BackButton.gameObject.activeSelf);
-        Tap(2, Jump);
-        Assert.Equal(MenuType.SelectTeamMenu, Current);
-        Tap(0, Block);
+        Tap(2, Block);
         Assert.False(menu.ReadyMessage.activeSelf);
 
         ReInput.players.GetPlayer(2).Disconnect(ControllerType.Joystick);
@@ -318,7 +316,7 @@ public class MenuTests : EngineTest, IDisposable
         Assert.False(menu.ReadyMessage.activeSelf);
         Tap(1, Horizontal, 1f);
         Assert.True(menu.ReadyMessage.activeSelf);
-        Tap(0, Jump);
+        Tap(1, Jump);
         Assert.Equal(MenuType.SelectArenaMenu, Current);
         Assert.Equal(new[] { Team.TeamRed, Team.TeamBlue }, Settings.PlayerSlots.Select(s => s.PlayerTeam));
     }

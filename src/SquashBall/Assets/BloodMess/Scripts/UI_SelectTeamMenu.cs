@@ -211,9 +211,9 @@ public class UI_SelectTeamMenu : UI_MenuParent
                 {
                     SetAllPlayersReady(false);
                 }
-
-                return;
             }
+
+            return;
         }
 
         var changingTeams = false;
