@@ -291,6 +291,16 @@ public class MenuTests : EngineTest, IDisposable
     }
 
     [Fact]
+    public void ARandomBallChoiceShowsItsQuestionMarkWhenTheMenuOpens()
+    {
+        Settings.BallOption = BallOption.RandomEachRound;
+        Open(MenuType.SelectArenaMenu);
+        Assert.False(Object.FindObjectOfType<UI_BallSelectionButton>().BallImage.enabled);
+        Assert.Equal("?/\n round", Shown("Ball"));
+        Assert.Equal(BallOption.RandomEachRound, Settings.BallOption);
+    }
+
+    [Fact]
     public void ATeamHoldsTwoAndAnyPlayerConfirmsOrWaitsOnceBothTeamsHaveOne()
     {
         ReInput.players.GetPlayer(1).Connect(ControllerType.Joystick);

@@ -11,8 +11,8 @@ public class UI_BallSelectionButton : UI_MenuItem
     protected override void OnEnable()
     {
         base.OnEnable();
-        selectedOption = SingletonBehaviour<MatchSettingsCache>.Instance.MatchSettings.BallOption;
-        BallImage.sprite = BallOptionSprites[(int) selectedOption];
+        selectedOption = SingletonBehaviour<MatchSettingsCache>.Instance.MatchSettings.BallOption - 1;
+        OnClickButton();
     }
 
     public override void OnClickButton()
