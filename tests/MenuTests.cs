@@ -120,6 +120,22 @@ public class MenuTests : EngineTest, IDisposable
     }
 
     [Fact]
+    public void HoldingSubmitClicksADelayedButtonAndAPressClicksNoUndelayedOne()
+    {
+        Tap(0, Jump);
+        var back = Object.FindObjectsOfType<UI_ChangeMenuButton>().First(b => b.name == "Back");
+        back.BackButton = false;
+        Hold(0.6f);
+        Assert.Equal(MenuType.TitleScreenMenu, Current);
+
+        Tap(0, Jump);
+        back.BackButton = true;
+        back.DelayEnabled = false;
+        Tap(0, Submit);
+        Assert.Equal(MenuType.MainMenu, Current);
+    }
+
+    [Fact]
     public void MatchOptionButtonsCycleAndChangeTheMatchSettings()
     {
         Open(MenuType.SelectArenaMenu);

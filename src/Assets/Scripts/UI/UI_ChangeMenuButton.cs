@@ -110,7 +110,7 @@ public class UI_ChangeMenuButton : UI_MenuItem
 
         confirmDelayComplete = timeHeld > DelayLengthSeconds;
 
-        if (BackButton && (player.GetButtonDown(RewiredConsts.Action.Submit) | confirmDelayComplete))
+        if (DelayEnabled && (player.GetButtonDown(RewiredConsts.Action.Submit) | confirmDelayComplete))
         {
             button?.animator?.SetTrigger("Pressed");
             button?.onClick?.Invoke();
