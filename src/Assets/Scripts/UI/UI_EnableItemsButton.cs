@@ -14,14 +14,14 @@ public class UI_EnableItemsButton : UI_MenuItem
     {
         foreach (var button in EnabledItems)
         {
-            if (button.activeInHierarchy) return;
+            if (button.activeInHierarchy) continue;
 
             button.SetActive(true);
         }
 
         foreach (var button in DisabledItems)
         {
-            if (!button.activeInHierarchy) return;
+            if (!button.activeInHierarchy) continue;
 
             button.SetActive(false);
         }
@@ -41,14 +41,14 @@ public class UI_EnableItemsButton : UI_MenuItem
     {
         foreach (var button in EnabledItems)
         {
-            if (button.activeInHierarchy) return;
+            if (button.activeInHierarchy) continue;
 
             button.SetActive(true);
         }
 
         foreach (var button in DisabledItems)
         {
-            if (!button.activeInHierarchy) return;
+            if (!button.activeInHierarchy) continue;
 
             button.SetActive(false);
         }
