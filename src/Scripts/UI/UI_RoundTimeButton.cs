@@ -17,6 +17,7 @@ public class UI_RoundTimeButton : UI_MenuItem
         if (selectedIndex == -1)
         {
             selectedIndex = DefaultSettingIndex;
+            SingletonBehaviour<MatchSettingsCache>.Instance.MatchSettings.RoundLengthInSeconds = RoundTimeOptions[selectedIndex];
         }
 
         var time = RoundTimeOptions[selectedIndex];
