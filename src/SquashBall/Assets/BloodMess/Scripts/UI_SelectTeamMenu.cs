@@ -121,8 +121,13 @@ public class UI_SelectTeamMenu : UI_MenuParent
 
         if (playerSlots.Count < numOfMaxPlayers)
         {
-            for (var i = playerSlots.Count; i < numOfMaxPlayers; i++)
+            for (var i = 0; i < numOfMaxPlayers; i++)
             {
+                if (playerSlots.Exists(s => s.RewiredPlayerId == i))
+                {
+                    continue;
+                }
+
                 ActivateController(ControllerGridMiddle, i, true, ControllerColorDetached);
             }
         }
