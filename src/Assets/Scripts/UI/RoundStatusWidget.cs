@@ -18,7 +18,7 @@ public class RoundStatusWidget : MonoBehaviour
 			AdditionalText.gameObject.SetActive(false);
 			return;
 		}
-		else if (!AdditionalText.gameObject.activeSelf)
+		else if (!string.IsNullOrEmpty(additionalText) && !AdditionalText.gameObject.activeSelf)
 		{
 			AdditionalText.gameObject.SetActive(true);
 		}
