@@ -120,6 +120,22 @@ public class MenuTests : EngineTest, IDisposable
     }
 
     [Fact]
+    public void HoldingSubmitClicksADelayedButtonAndAPressClicksNoUndelayedOne()
+    {
+        Tap(0, Jump);
+        var back = Object.FindObjectsOfType<UI_ChangeMenuButton>().First(b => b.name == "Back");
+        back.BackButton = false;
+        Hold(0.6f);
+        Assert.Equal(MenuType.TitleScreenMenu, Current);
+
+        Tap(0, Jump);
+        back.BackButton = true;
+        back.DelayEnabled = false;
+        Tap(0, Submit);
+        Assert.Equal(MenuType.MainMenu, Current);
+    }
+
+    [Fact]
     public void MatchOptionButtonsCycleAndChangeTheMatchSettings()
     {
         Open(MenuType.SelectArenaMenu);
@@ -291,7 +307,17 @@ public class MenuTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void ATeamHoldsTwoAndTheFirstPlayerConfirmsOnceBothTeamsHaveOne()
+    public void ARandomBallChoiceShowsItsQuestionMarkWhenTheMenuOpens()
+    {
+        Settings.BallOption = BallOption.RandomEachRound;
+        Open(MenuType.SelectArenaMenu);
+        Assert.False(Object.FindObjectOfType<UI_BallSelectionButton>().BallImage.enabled);
+        Assert.Equal("?/\n round", Shown("Ball"));
+        Assert.Equal(BallOption.RandomEachRound, Settings.BallOption);
+    }
+
+    [Fact]
+    public void ATeamHoldsTwoAndAnyPlayerConfirmsOrWaitsOnceBothTeamsHaveOne()
     {
         ReInput.players.GetPlayer(1).Connect(ControllerType.Joystick);
         ReInput.players.GetPlayer(2).Connect(ControllerType.Joystick);
@@ -307,9 +333,7 @@ public class MenuTests : EngineTest, IDisposable
         Tap(2, Horizontal, 1f);
         Assert.True(menu.ReadyMessage.activeSelf);
         Assert.False(menu.BackButton.gameObject.activeSelf);
-        Tap(2, Jump);
-        Assert.Equal(MenuType.SelectTeamMenu, Current);
-        Tap(0, Block);
+        Tap(2, Block);
         Assert.False(menu.ReadyMessage.activeSelf);
 
         ReInput.players.GetPlayer(2).Disconnect(ControllerType.Joystick);
@@ -318,7 +342,7 @@ public class MenuTests : EngineTest, IDisposable
         Assert.False(menu.ReadyMessage.activeSelf);
         Tap(1, Horizontal, 1f);
         Assert.True(menu.ReadyMessage.activeSelf);
-        Tap(0, Jump);
+        Tap(1, Jump);
         Assert.Equal(MenuType.SelectArenaMenu, Current);
         Assert.Equal(new[] { Team.TeamRed, Team.TeamBlue }, Settings.PlayerSlots.Select(s => s.PlayerTeam));
     }
@@ -342,7 +366,7 @@ public class MenuTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void TheResolutionBarStartsAtTheSavedResolutionAndFailsOnOneTheMonitorLacks()
+    public void TheResolutionBarStartsAtTheSavedResolutionOrTheFirstWhenTheMonitorLacksIt()
     {
         Save.SetString("resolution", "1366x768");
         Open(MenuType.GraphicsSettingsMenu);
@@ -355,7 +379,8 @@ public class MenuTests : EngineTest, IDisposable
         Save.SetString("resolution", "800x600");
         Open(MenuType.MainMenu);
         Open(MenuType.GraphicsSettingsMenu);
-        Assert.Contains(Host.Exceptions, e => e.Message.StartsWith("Could not find current resolution"));
+        Assert.Empty(Host.Exceptions);
+        Assert.Equal("< 1024 x 768 >", Shown("Resolution"));
     }
 
     [Fact]
