@@ -350,16 +350,17 @@ public class CaveTests : EngineTest
     }
 
     [Fact]
-    public void ATrapFacingAWallTurnsAndFiresAwayFromIt()
+    public void ATrapFacingAWallTurnsAndFiresAtWhatEntersItsOpenSide()
     {
         Load("Cave");
-        var trap = Object.Instantiate(FromRoom<Trap>(1)).GetComponent<Trap>();
+        var trap = Object.Instantiate(FromRoom<Trap>(1));
         trap.transform.position = new Vector3(100f, 100f);
         trap.transform.rotation = Quaternion.identity;
         Spawn(Find<LevelData>().GetTilePrefab('2'), 101f, 100f);
-        Run(0.1f);
-        trap.SetAlive();
-        Run(0.5f);
+        var intruder = new GameObject("Intruder") { layer = LayerMask.NameToLayer("Player") };
+        intruder.transform.position = new Vector3(97f, 100f);
+        intruder.AddComponent<BoxCollider2D>();
+        Run(1f);
         Assert.True(GameObject.Find("Arrow(Clone)").GetComponent<Rigidbody2D>().velocity.x < 0f);
     }
 }

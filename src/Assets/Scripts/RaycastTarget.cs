@@ -9,14 +9,14 @@ public class RaycastTarget : MonoBehaviour
     public RaycastHit2D Raycast2D()
     {
         Vector3 origin = transform.position;
-        Vector3 dir = transform.TransformDirection(Vector3.right);
+        Vector3 dir = transform.TransformDirection(Vector3.right) * Mathf.Sign(transform.lossyScale.x);
         return Physics2D.Raycast(origin, dir, length, layerMask);
     }
 
     public RaycastHit2D Raycast2D(LayerMask layerMask)
     {
         Vector3 origin = transform.position;
-        Vector3 dir = transform.TransformDirection(Vector3.right);
+        Vector3 dir = transform.TransformDirection(Vector3.right) * Mathf.Sign(transform.lossyScale.x);
         return Physics2D.Raycast(origin, dir, length, layerMask);
     }
 
