@@ -21,6 +21,7 @@ public class WinCountButton : UI_MenuItem
         if (selectedIndex == -1)
         {
             selectedIndex = DefaultSettingIndex;
+            SingletonBehaviour<MatchSettingsCache>.Instance.MatchSettings.WinConditionNumOfGoals = WinCountOptions[selectedIndex];
         }
 
         WinCountText.text = WinCountOptions[selectedIndex].ToString();
