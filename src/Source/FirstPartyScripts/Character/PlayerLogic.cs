@@ -745,7 +745,7 @@ public class PlayerLogic : BaseCharacterLogic
             }
             else if (pendingSlideTackle < 0)
             {
-                pendingSlideTackle = Mathf.Clamp(pendingSlideTackle + Time.deltaTime * 10, pendingSlideTackle, 0f);
+                pendingSlideTackle = Mathf.Min(pendingSlideTackle + Time.deltaTime * 10, 0f);
             }
         }
         if (!Approximately(pendingWallJump, 0f))
@@ -758,7 +758,7 @@ public class PlayerLogic : BaseCharacterLogic
             }
             else if (pendingWallJump < 0)
             {
-                pendingWallJump = Mathf.Clamp(pendingWallJump + Time.deltaTime * 15, pendingWallJump, 0f);
+                pendingWallJump = Mathf.Min(pendingWallJump + Time.deltaTime * 15, 0f);
             }
         }
         if (!Approximately(pendingKnockback, 0f))
@@ -770,7 +770,7 @@ public class PlayerLogic : BaseCharacterLogic
             }
             else if (pendingKnockback < 0)
             {
-                pendingKnockback = Mathf.Clamp(pendingKnockback + Time.deltaTime * 10, pendingKnockback, 0f);
+                pendingKnockback = Mathf.Min(pendingKnockback + Time.deltaTime * 10, 0f);
             }
         }
 
