@@ -41,6 +41,17 @@ public class PlayerTests : EngineTest
         Host.RunFrame(Boot.Frame);
     }
 
+    private static void ClimbTheLeftWall(PlayerLogic player)
+    {
+        input.SetAction(0, -1f);
+        Host.Run(1.2f, Boot.Frame);
+        Assert.Equal(-16.7f, player.transform.position.x, 0.01f);
+        Tap(2);
+        input.SetAction(0, -1f);
+        Host.Run(0.5f, Boot.Frame);
+        input.SetAction(0, 0f);
+    }
+
     private static bool At(PlayerLogic player, float x, float y) => ((Vector2)player.transform.position - new Vector2(x, y)).magnitude < 0.2f;
 
     private static Vector3 KickBall(PlayerLogic player)
@@ -157,13 +168,7 @@ public class PlayerTests : EngineTest
     public void APlayerJumpingAtAWallClimbsItAndJumpsOffTheOtherWay()
     {
         var red = Play()[0];
-        input.SetAction(0, -1f);
-        Host.Run(1.2f, Boot.Frame);
-        Assert.Equal(-16.7f, red.transform.position.x, 0.01f);
-        Tap(2);
-        input.SetAction(0, -1f);
-        Host.Run(0.5f, Boot.Frame);
-        input.SetAction(0, 0f);
+        ClimbTheLeftWall(red);
         Assert.Equal(PlayerLogic.PlayerState.WALL_CLIMBING, red.state);
         Assert.True(red.WallClimbParticle.isPlaying);
 
@@ -182,12 +187,7 @@ public class PlayerTests : EngineTest
         var red = Play()[0];
         if (wallJump)
         {
-            input.SetAction(0, -1f);
-            Host.Run(1.2f, Boot.Frame);
-            Tap(2);
-            input.SetAction(0, -1f);
-            Host.Run(0.5f, Boot.Frame);
-            input.SetAction(0, 0f);
+            ClimbTheLeftWall(red);
             input.SetAction(2, 1f);
             Host.RunFrame(frame);
             input.SetAction(2, 0f);
