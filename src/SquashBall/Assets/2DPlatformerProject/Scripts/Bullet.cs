@@ -70,7 +70,7 @@ public class Bullet : MonoBehaviour
 
     public void BulletCollide()
     {
-        GameObject decalTemp = Instantiate(decal) as GameObject;
+        GameObject decalTemp = Instantiate(decal);
         decalTemp.transform.position = transform.position;
 
         Destroy(gameObject);
