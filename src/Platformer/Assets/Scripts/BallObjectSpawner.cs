@@ -12,7 +12,7 @@ public class BallObjectSpawner : ResetableObjectSpawner
 
     protected override GameObject GetResetableObjectPrefab()
     {
-        if((int) this.selectedBallOption < 5)
+        if(this.selectedBallOption < BallOption.Random)
         {
             return this.BallPrefabs[(int) this.selectedBallOption];
         }

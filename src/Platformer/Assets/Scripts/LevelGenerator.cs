@@ -154,7 +154,7 @@ public class LevelGenerator : MonoBehaviour
                 if (roomObject != RoomType.ENTRANCE)
                 {
                     roomObject += 1;
-                    if ((int)roomObject > 4)
+                    if (roomObject > RoomType.OPEN_BOTH)
                         roomObject = RoomType.OPEN_BOTH;
                 }
                 else
